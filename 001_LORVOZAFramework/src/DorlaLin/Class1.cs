@@ -1,0 +1,6 @@
+namespace DorlaLin
+{
+    class Class1
+    {
+    }
+}

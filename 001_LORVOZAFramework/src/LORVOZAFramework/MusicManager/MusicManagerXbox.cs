@@ -1,0 +1,6 @@
+namespace DorlaLin.MusicManager
+{
+    class MusicManagerXbox
+    {
+    }
+}

@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+
+namespace DralaTra
+{
+    public class Oil
+    {
+        #region Fields
+
+        DrawData top_left;
+        DrawData top_right;
+        DrawData bot_left;
+        DrawData bot_right;
+
+        static Vector2 pos_tl;
+        static Vector2 pos_tr;
+        static Vector2 pos_bl;
+        static Vector2 pos_br;
+        Point position;
+        #endregion Fields
+
+        #region Methods
+
+        public Oil(Color[] adj_color,Color oil_color, Point position)
+        {
+            this.position = position;
+            if (pos_tl == Vector2.Zero)
+            {
+                pos_tl = new Vector2(-15, -15);
+                pos_bl = new Vector2(-15, 15);
+                pos_br = new Vector2(15, 15);
+                pos_tr = new Vector2(15, -15);
+
+            }
+            top_left = new DrawData();
+            top_right = new DrawData();
+            bot_left = new DrawData();
+            bot_right = new DrawData();
+
+            top_right.sprite = SpriteHolder.oilTile(topRight(ref adj_color, oil_color));
+            top_left.sprite = SpriteHolder.oilTile(topLeft(ref adj_color, oil_color));
+            bot_right.sprite = SpriteHolder.oilTile(botRight(ref adj_color, oil_color));
+            bot_left.sprite = SpriteHolder.oilTile(botLeft(ref adj_color, oil_color));
+        }
+
+        private TRANSITION_TILE topLeft(ref Color[] adj, Color color)
+        {
+
+            if (adj[(int)DIRECTION.LEFT] == color &&
+                adj[(int)DIRECTION.UP] == color &&
+                adj[(int)DIRECTION.UP_LEFT] == color)
+            {
+                return TRANSITION_TILE.SURROUNDED;
+            }
+            else if (adj[(int)DIRECTION.LEFT] != color &&
+                adj[(int)DIRECTION.UP] != color)
+            {
+                return TRANSITION_TILE.CORNER_TL_OUT;
+            }
+            else if (adj[(int)DIRECTION.LEFT] == color &&
+                adj[(int)DIRECTION.UP] == color)
+            {
+                return TRANSITION_TILE.CORNER_TL_IN;
+            }
+            else if (adj[(int)DIRECTION.LEFT] != color)
+            {
+                return TRANSITION_TILE.VERTICAL_LEFT;
+            }
+            else if (adj[(int)DIRECTION.UP] != color)
+            {
+                return TRANSITION_TILE.HORIZONTAL_UP;
+            }
+            return TRANSITION_TILE.SURROUNDED;
+        }
+        private TRANSITION_TILE topRight(ref Color[] adj, Color color)
+        {
+
+            if (adj[(int)DIRECTION.UP] == color &&
+                adj[(int)DIRECTION.RIGHT] == color &&
+                adj[(int)DIRECTION.UP_RIGHT] == color)
+            {
+                return TRANSITION_TILE.SURROUNDED;
+            }
+            else if (adj[(int)DIRECTION.UP] != color &&
+                adj[(int)DIRECTION.RIGHT] != color)
+            {
+                return TRANSITION_TILE.CORNER_TR_OUT;
+            }
+            else if (adj[(int)DIRECTION.UP] == color &&
+                adj[(int)DIRECTION.RIGHT] == color)
+            {
+                return TRANSITION_TILE.CORNER_TR_IN;
+            }
+            else if (adj[(int)DIRECTION.RIGHT] != color)
+            {
+                return TRANSITION_TILE.VERTICAL_RIGHT;
+            }
+            else if (adj[(int)DIRECTION.UP] != color)
+            {
+                return TRANSITION_TILE.HORIZONTAL_UP;
+            }
+            return TRANSITION_TILE.SURROUNDED;
+        }
+        private TRANSITION_TILE botLeft(ref Color[] adj, Color color)
+        {
+
+            if (adj[(int)DIRECTION.LEFT] == color &&
+                adj[(int)DIRECTION.DOWN_LEFT] == color &&
+                adj[(int)DIRECTION.DOWN] == color)
+            {
+                return TRANSITION_TILE.SURROUNDED;
+            }
+            else if (adj[(int)DIRECTION.LEFT] != color &&
+                adj[(int)DIRECTION.DOWN] != color)
+            {
+                return TRANSITION_TILE.CORNER_BL_OUT;
+            }
+            else if (adj[(int)DIRECTION.LEFT] == color &&
+               adj[(int)DIRECTION.DOWN] == color)
+            {
+                return TRANSITION_TILE.CORNER_BL_IN;
+            }
+            else if (adj[(int)DIRECTION.LEFT] != color)
+            {
+                return TRANSITION_TILE.VERTICAL_LEFT;
+            }
+            else if (adj[(int)DIRECTION.DOWN] != color)
+            {
+                return TRANSITION_TILE.HORIZONTAL_DOWN;
+            }
+            return TRANSITION_TILE.SURROUNDED;
+        }
+        private TRANSITION_TILE botRight(ref Color[] adj, Color color)
+        {
+
+            if (adj[(int)DIRECTION.RIGHT] == color &&
+                adj[(int)DIRECTION.DOWN] == color &&
+                adj[(int)DIRECTION.DOWN_RIGHT] == color)
+            {
+                return TRANSITION_TILE.SURROUNDED;
+            }
+            else if (adj[(int)DIRECTION.RIGHT] != color &&
+               adj[(int)DIRECTION.DOWN] != color)
+            {
+                return TRANSITION_TILE.CORNER_BR_OUT;
+            }
+            else if (adj[(int)DIRECTION.RIGHT] == color &&
+                adj[(int)DIRECTION.DOWN] == color)
+            {
+                return TRANSITION_TILE.CORNER_BR_IN;
+            }
+            else if (adj[(int)DIRECTION.RIGHT] != color)
+            {
+                return TRANSITION_TILE.VERTICAL_RIGHT;
+            }
+            else if (adj[(int)DIRECTION.DOWN] != color)
+            {
+                return TRANSITION_TILE.HORIZONTAL_DOWN;
+            }
+            return TRANSITION_TILE.SURROUNDED;
+        }
+
+        public void draw(List<DrawData> layer )
+        {
+            Vector2 loc = Camera.DrawPosition(Point.Zero, position, Point.Zero, 0f);
+            
+            top_left.draw_position = loc + pos_tl;
+            top_right.draw_position= loc +pos_tr;
+            bot_left.draw_position = loc+ pos_bl;
+            bot_right.draw_position = loc+pos_br;
+
+            layer.Add(top_left);
+            layer.Add(bot_left);
+            layer.Add(top_right);
+            layer.Add(bot_right);
+        }
+        #endregion Methods
+    }
+}

@@ -1,0 +1,5 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace DralaTra { public enum BP_STATE { ALIVE, DYING, DEAD, FROZEN } }

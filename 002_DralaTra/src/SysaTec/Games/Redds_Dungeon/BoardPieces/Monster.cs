@@ -1,0 +1,8 @@
+namespace DralaTra.BoardPieces
+{
+    public enum GAME_DIFFICULTY {
+        EASY,
+        MED,
+        HARD
+    }
+}
