@@ -238,7 +238,7 @@ namespace DorlaLin.SceneManager
         /// <summary>
         /// Sets the loading screen to be the current scene and the next screen to load in the background
         /// </summary>
-        public void changeScene(Scene next_scene, bool exit_current_scene)
+        public void changeScene(Scene next_scene, bool exit_current_scene = false)
         {
             active_screen_finished_loading = false;
 
