@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
+using DorlaLin.ControlManager;
 
 namespace DorlaLin.SceneManager
 {
@@ -118,6 +119,24 @@ namespace DorlaLin.SceneManager
         /// <param name="game_time">The Microsoft.Xna.Framework object that processes the time used in the logic of the XNA framework.</param>
         public override void update(GameTime game_time)
         {
+            Controller controller = ControlManagerXbox.getMainController;
+
+            /// 1. Move the cursor with up and down, wrapping around.
+            if ( controller.DpadUp == BUTTONSTATE.PRESSED || controller.StickLeftUp == BUTTONSTATE.PRESSED ) {
+
+                current_index = ( current_index + scenes.Length - 1 ) % scenes.Length;
+            }
+            else if ( controller.DpadDown == BUTTONSTATE.PRESSED || controller.StickLeftDown == BUTTONSTATE.PRESSED ) {
+
+                current_index = ( current_index + 1 ) % scenes.Length;
+            }
+
+            /// 2. Change to the scene under the cursor.
+            if ( controller.A == BUTTONSTATE.PRESSED ) {
+
+                game_manager.changeScene(scenes[current_index]);
+            }
+
             base.update(game_time);
         }
         /// <summary>
