@@ -29,6 +29,8 @@ namespace LORVOZAFramework.Tests
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = width;
             graphics.PreferredBackBufferHeight = height;
+            // One update a frame, so that each update sees the pad as the frame's event pump left it.
+            IsFixedTimeStep = false;
             Content.RootDirectory = "Content";
         }
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DorlaLin;
 using DorlaLin.Graphics;
-using DorlaLin.SceneManager;
 using Xunit;
 
 namespace LORVOZAFramework.Tests
@@ -17,7 +16,7 @@ namespace LORVOZAFramework.Tests
         public void theTargetIsScaledToTheWindowAsLetterboxClipOrSquish()
         {
             FrameworkGame game = new FrameworkGame(640, 480);
-            GameManager manager = new GameManager(game, 1280, 720, game.graphics, Color.Black);
+            ScreenManager manager = new ScreenManager(game, game.graphics, 1280, 720, Color.Black);
             SpriteBatch sprite_batch = null;
             Texture2D white = null;
             Dictionary<SCREEN_TYPE, Color[]> seen = new Dictionary<SCREEN_TYPE, Color[]>();
@@ -33,7 +32,9 @@ namespace LORVOZAFramework.Tests
                     white = new Texture2D(game.GraphicsDevice, 1, 1);
                     white.SetData(new[] { Color.White });
                 }
-                SCREEN_TYPE type = order[frame / 2 % 3];
+                // The first frames warm the window up; then each type is drawn twice and read back the second time.
+                int shown = System.Math.Max(frame - 10, 0);
+                SCREEN_TYPE type = order[shown / 2 % 3];
                 manager.ScreenType = type;
                 manager.beginDraw(gt);
                 sprite_batch.Begin();
@@ -41,15 +42,15 @@ namespace LORVOZAFramework.Tests
                 sprite_batch.Draw(white, new Rectangle(0, 0, 128, 720), Color.Red);
                 sprite_batch.End();
                 manager.endDraw(gt);
-                if (frame % 2 == 1 && frame < 6)
+                if (shown % 2 == 1 && shown < 6)
                 {
                     seen[type] = new[] { game.pixel(320, 30), game.pixel(320, 240), game.pixel(5, 240) };
                     tile_safe[type] = ScreenManager.TileSafeArea;
                 }
                 frame++;
             };
-            game.step(() => manager.intialize(SCREEN_TYPE.LETTERBOX));
-            game.waitFor(() => frame >= 6);
+            game.step(() => manager.initialize(SCREEN_TYPE.LETTERBOX));
+            game.waitFor(() => frame >= 16);
             game.run();
 
             // Letterbox keeps the aspect: 640x360 in the middle, black bars above and below.
