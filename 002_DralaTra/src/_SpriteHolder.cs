@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using DralaTra.Pickups;
-using Microsoft.Xna.Framework.Storage;
 using DralaTra.BoardPieces;
 
 namespace DralaTra

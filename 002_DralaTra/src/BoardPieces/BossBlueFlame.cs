@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DralaTra.BoardPieces;
-using DralaTra.Particles;
 using DralaTra.Pickups;
 using Microsoft.Xna.Framework;
 using DorlaLin;
@@ -273,7 +272,7 @@ namespace DralaTra.BoardPieces
             {
                 if (InKillZoneCircle(ref world_position, 90, ref dungeon.player.position_current_vect))
                 {
-                    dungeon.player.onDeath((int)Player.DEATH_TYPE.BOSS_BLUE_FLAME);
+                    dungeon.player.onDeath(Player.death_by_boss_blue_flame);
                 }
             }
         }
@@ -428,7 +427,7 @@ namespace DralaTra.BoardPieces
                 {
                     if (InKillZoneCircle(ref fireball_positions[i], 45, ref dungeon.player.position_current_vect))
                     {
-                        dungeon.player.onDeath((int)Player.DEATH_TYPE.BOSS_BLUE_FLAME);
+                        dungeon.player.onDeath(Player.death_by_boss_blue_flame);
                     }
                 }
 
@@ -586,7 +585,7 @@ namespace DralaTra.BoardPieces
             switches.Clear();
             for (int i = 0; i < room.items_in_room.Count; i++)
             {
-                if (room.items_in_room[i].type == (int)DralaTra.Pickups.ItemType.SWITCH)
+                if (room.items_in_room[i].type == Pickup.type_button_switch)
                 {
                     switches.Add((ItemDoorSwitch)room.items_in_room[i]);
                 }

@@ -43,7 +43,7 @@ namespace DralaTra.BoardPieces {
             this.key_type = key_type;
             this.dungeon_type = dungeon_type;
 
-            board_piece_type = BOARD_PIECE_TYPES.SILVER_KEY_DOOR;
+            board_piece_type = type_door_silv;
 
             door = new DrawData();
             emitter = new AudioEmitter();
@@ -137,7 +137,7 @@ namespace DralaTra.BoardPieces {
                         door_reference.unlocked = true;
                         been_near = true;
 
-                        if (door_reference.key_needed == TABLET_PIECE.RED) {
+                        if (door_reference.key_needed == TABLET_PIECE.TOP) {
                             dungeon.event_handler.chainActivate(game_time, position_current, new Color(0, 29, 0), dungeon.floors[floor].current_room);
                         }
 

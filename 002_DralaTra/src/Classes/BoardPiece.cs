@@ -54,7 +54,7 @@ namespace DralaTra
         public const int type_spinner_green = 6;
         public const int type_spinner_gold = 7;
         public const int type_large_crab = 20;
-        public const int type_small_crab = 27;
+        public const int type_small_crab = 30;
         public const int type_scorpion = 22;
         public const int type_gas_tower = 21;
         public const int type_wall = 8;
@@ -76,6 +76,7 @@ namespace DralaTra
         public const int type_boss_blue_flame = 27;
         public const int type_crab_hole = 28;
         public const int type_giant_crab = 29;
+        public const int type_mana_tower = 31;
         public int board_piece_type;
         public int board_piece_value;
         private Point frozen_spot;

@@ -712,7 +712,7 @@ namespace DralaTra
                 floor_look[x, y] = new FloorLook(FLOOR_LOOK.BLACK, 0);
                 walls[x, y] = false;
                 id_board_piece[x, y] = boardpieces.Count;
-                boardpieces.Add(new DralaTra.BoardPieces.Stairs(dungeon, new Point(x, y), boardpieces.Count, floor_level, false));
+                boardpieces.Add(new Stairs(dungeon, new Point(x, y), boardpieces.Count, floor_level, false));
                 rooms[room_color.R].pieces_in_room.Add(boardpieces[boardpieces.Count - 1]);
                 stairs_down.Add(new Point(x, y));
             }
@@ -722,7 +722,7 @@ namespace DralaTra
                 floor_look[x, y] = new FloorLook(FLOOR_LOOK.BLACK, 0);
                 walls[x, y] = false;
                 id_board_piece[x, y] = boardpieces.Count;
-                boardpieces.Add(new DralaTra.BoardPieces.Stairs(dungeon, new Point(x, y), boardpieces.Count, floor_level, true));
+                boardpieces.Add(new Stairs(dungeon, new Point(x, y), boardpieces.Count, floor_level, true));
                 rooms[room_color.R].pieces_in_room.Add(boardpieces[boardpieces.Count - 1]);
                 stairs_up.Add(new Point(x, y));
             }

@@ -5,11 +5,9 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using EasyStorage;
 using Microsoft.Xna.Framework.GamerServices;
-using BaseTypes;
 
 namespace DralaTra.Events {
     public class EventHandlerGame

@@ -234,7 +234,7 @@ namespace DralaTra
                         v.X = c.position.X;
                         v.Y = c.position.Y;
                         v *= map_scale;
-                        if (c.getState == PickupState.ON_MAP)
+                        if (c.getState == CHEST_STATE.CLOSED)
                         {
                             SpriteHolder.map_chest_close.draw(sb, top_left_paper + v);
                         }
@@ -373,7 +373,7 @@ namespace DralaTra
                 v.Y = c.position.Y;
                 v *= map_scale;
                 v -= rd.position;
-                if (c.getState == PickupState.ON_MAP)
+                if (c.getState == CHEST_STATE.CLOSED)
                 {
                     SpriteHolder.map_chest_close.draw(sb, top_left_paper + v);
                 }

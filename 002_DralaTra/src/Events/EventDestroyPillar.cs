@@ -2,7 +2,6 @@ using DorlaLin;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DralaTra.BoardPieces;
-using DralaTra.Particles;
 
 namespace DralaTra.Events
 {

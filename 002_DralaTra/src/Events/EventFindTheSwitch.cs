@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using DralaTra.Pickups;
 
 #endregion
@@ -138,7 +136,7 @@ namespace DralaTra.Events
 
             foreach (Pickup p in room_ref.items_in_room)
             {
-                if (p.type == ITEM_TYPE.DOOR_SWITCH)
+                if (p.type == Pickup.type_button_switch)
                 {
                     ItemDoorSwitch ids = p as ItemDoorSwitch;
                     if (!ids.isDown)
@@ -153,7 +151,7 @@ namespace DralaTra.Events
             {
                 if (room_ref.Locked)
                 {
-                    Game1.music_player.playSound(this.cue_fanfare);
+                    Game1.music_player.playSound(cue_fanfare);
                 }
                 room_ref.unlockRoom();
             }

@@ -88,22 +88,22 @@ namespace DralaTra.Events
                 {
                     switch (bp.board_piece_type)
                     {
-                        case BP_TYPE.MONSTER_SPINNER_GOLD:
-                            if (i == (int)BP_TYPE.MONSTER_SPINNER_GOLD)
+                        case BoardPiece.type_spinner_gold:
+                            if (i == BoardPiece.type_spinner_gold)
                             {
                                 MonsterSpinnerGold msg = bp as MonsterSpinnerGold;
                                 bp_gld.Add(msg);
                             }
                             break;
-                        case BP_TYPE.MONSTER_SPINNER_GREEN:
-                            if (i == (int)BP_TYPE.MONSTER_SPINNER_GREEN)
+                        case BoardPiece.type_spinner_green:
+                            if (i == BoardPiece.type_spinner_green)
                             {
                                 MonsterSpinnerGreen msg = bp as MonsterSpinnerGreen;
                                 bp_grn.Add(msg);
                             }
                             break;
-                        case BP_TYPE.MONSTER_SPINNER_PURPLE:
-                            if (i == (int)BP_TYPE.MONSTER_SPINNER_PURPLE)
+                        case BoardPiece.type_spinner_purple:
+                            if (i == BoardPiece.type_spinner_purple)
                             {
                                 MonsterSpinnerPurple msg = bp as MonsterSpinnerPurple;
                                 bp_prp.Add(msg);
@@ -127,7 +127,7 @@ namespace DralaTra.Events
             {
                 switch (this.activate_colors[i])
                 {
-                    case (int)BP_TYPE.MONSTER_SPINNER_PURPLE:
+                    case BoardPiece.type_spinner_purple:
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0 && bp_prp.Count > 0)
                         {
@@ -141,7 +141,7 @@ namespace DralaTra.Events
                             }
                         }
                         break;
-                    case (int)BP_TYPE.MONSTER_SPINNER_GREEN:
+                    case BoardPiece.type_spinner_green:
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0 && bp_grn.Count > 0)
                         {
@@ -155,7 +155,7 @@ namespace DralaTra.Events
                             }
                         }
                         break;
-                    case (int)BP_TYPE.MONSTER_SPINNER_GOLD:
+                    case BoardPiece.type_spinner_gold:
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0 && bp_gld.Count > 0)
                         {

@@ -101,7 +101,7 @@ namespace DralaTra
 
             try
             {
-                game_engine.intialize(DorlaLin.SCREEN_TYPE.THREE_FOURTHS);
+                game_engine.intialize(DorlaLin.SCREEN_TYPE.LETTERBOX);
             }
             catch
             {

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 #endregion
 
@@ -19,7 +17,7 @@ namespace DralaTra.Pickups
         public ItemChalk(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor)
         {
-            type = ITEM_TYPE.MONSTER_CHALK;
+            type = type_chalk;
             item_value = 50;
             draw_pickup = new DrawData();
             draw_pickup.sprite = SpriteHolder.item_chalk;

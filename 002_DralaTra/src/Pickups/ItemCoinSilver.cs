@@ -11,7 +11,7 @@ namespace DralaTra
             : base(dungeon, position, id, floor)
         {
 
-            type = (int)DralaTra.Pickups.ItemType.COIN_SILVER;
+            type = type_coin_silver;
             item_value = 50;
 
             draw_pickup = new DrawData();

@@ -32,7 +32,7 @@ namespace DralaTra.Pickups
             was_buried = is_buried;
             this.is_buried = is_buried;
 
-            this.type = (int)ItemType.SWITCH;
+            this.type = type_button_switch;
 
             draw_pickup = new DrawData();
             button_down = SpriteHolder.itemSwicthDown(type);

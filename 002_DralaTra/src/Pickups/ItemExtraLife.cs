@@ -4,6 +4,7 @@ using DorlaLin;
 using Microsoft.Xna.Framework.Graphics;
 using DorlaLin.Graphics;
 using DorlaLin.ControlManager;
+using DralaTra.BoardPieces;
 
 namespace DralaTra.Pickups
 {

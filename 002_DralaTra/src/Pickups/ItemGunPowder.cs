@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 #endregion
 
@@ -21,7 +19,7 @@ namespace DralaTra.Pickups
         public ItemGunPowder(Dungeon dungeon, Point position, int id, int floor)
             :base(dungeon, position, id, floor)
         {
-            type = ITEM_TYPE.GUNPOWDER;
+            type = type_gun_powder;
             draw_pickup = new DrawData();
             draw_pickup.sprite = SpriteHolder.item_gun_powder;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using DralaTra.BoardPieces;
 
 namespace DralaTra.Pickups
 {

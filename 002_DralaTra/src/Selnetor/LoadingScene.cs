@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Media;
 
 using DorlaLin.SceneManager;
 using DorlaLin.Graphics;
-using DorlaLin.InputManager;
 using DorlaLin.ControlManager;
 
 namespace DralaTra
@@ -242,7 +241,7 @@ namespace DralaTra
             }
             else if (mini_game && gameReady && main_controller != null)
             {
-                if (main_controller.Start == BUTTONSTATE.BUTTON_PRESSED)
+                if (main_controller.Start == BUTTONSTATE.PRESSED)
                 {
                     pressStart = true;
                 }

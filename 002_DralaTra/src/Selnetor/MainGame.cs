@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DorlaLin.ControlManager;
 using Microsoft.Xna.Framework.Content;
-using DorlaLin.Graphics.Utilities;
-using DorlaLin.Audio;
 using EasyStorage;
 using Microsoft.Xna.Framework.GamerServices;
 using DralaTra.Menus;

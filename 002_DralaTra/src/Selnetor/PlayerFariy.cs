@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DorlaLin.Graphics;
-using DorlaLin.Logic;
-using DorlaLin.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;

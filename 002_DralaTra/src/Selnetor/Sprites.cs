@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
+using DralaTra.BoardPieces;
 
 namespace DralaTra
 {
@@ -536,62 +537,62 @@ namespace DralaTra
                 sprite_selnetor_death_burn_right.setOrigin(40, 56);
                 sprite_selnetor_death_burn_up.setOrigin(40, 60);
 
-                selnetor_walk[(int)DIRECTION.RIGHT_UP] = sprite_selnetor_left;
-                selnetor_walk[(int)DIRECTION.RIGHT_DOWN] = sprite_selnetor_up_right;
-                selnetor_walk[(int)DIRECTION.LEFT_DOWN] = sprite_selnetor_down;
-                selnetor_walk[(int)DIRECTION.LEFT_UP] = sprite_selnetor_down_right;
-                selnetor_walk[(int)DIRECTION.UP] = sprite_selnetor_up;
-                selnetor_walk[(int)DIRECTION.RIGHT] = sprite_selnetor_down_left;
-                selnetor_walk[(int)DIRECTION.DOWN] = sprite_selnetor_right;
-                selnetor_walk[(int)DIRECTION.LEFT] = sprite_selnetor_up_left;
+                selnetor_walk[(int)DIRECTION_8.UP] = sprite_selnetor_left;
+                selnetor_walk[(int)DIRECTION_8.U_R] = sprite_selnetor_up_right;
+                selnetor_walk[(int)DIRECTION_8.RIGHT] = sprite_selnetor_down;
+                selnetor_walk[(int)DIRECTION_8.D_R] = sprite_selnetor_down_right;
+                selnetor_walk[(int)DIRECTION_8.DOWN] = sprite_selnetor_up;
+                selnetor_walk[(int)DIRECTION_8.D_L] = sprite_selnetor_down_left;
+                selnetor_walk[(int)DIRECTION_8.LEFT] = sprite_selnetor_right;
+                selnetor_walk[(int)DIRECTION_8.U_L] = sprite_selnetor_up_left;
 
-                selnetor_stand[(int)DIRECTION.RIGHT_UP] = sprite_selnetor_z_left;
-                selnetor_stand[(int)DIRECTION.RIGHT_DOWN] = sprite_selnetor_z_up_right;
-                selnetor_stand[(int)DIRECTION.LEFT_DOWN] = sprite_selnetor_z_down;
-                selnetor_stand[(int)DIRECTION.LEFT_UP] = sprite_selnetor_z_down_right;
-                selnetor_stand[(int)DIRECTION.UP] = sprite_selnetor_z_up;
-                selnetor_stand[(int)DIRECTION.RIGHT] = sprite_selnetor_z_down_left;
-                selnetor_stand[(int)DIRECTION.DOWN] = sprite_selnetor_z_right;
-                selnetor_stand[(int)DIRECTION.LEFT] = sprite_selnetor_z_up_left;
+                selnetor_stand[(int)DIRECTION_8.UP] = sprite_selnetor_z_left;
+                selnetor_stand[(int)DIRECTION_8.U_R] = sprite_selnetor_z_up_right;
+                selnetor_stand[(int)DIRECTION_8.RIGHT] = sprite_selnetor_z_down;
+                selnetor_stand[(int)DIRECTION_8.D_R] = sprite_selnetor_z_down_right;
+                selnetor_stand[(int)DIRECTION_8.DOWN] = sprite_selnetor_z_up;
+                selnetor_stand[(int)DIRECTION_8.D_L] = sprite_selnetor_z_down_left;
+                selnetor_stand[(int)DIRECTION_8.LEFT] = sprite_selnetor_z_right;
+                selnetor_stand[(int)DIRECTION_8.U_L] = sprite_selnetor_z_up_left;
 
-                selnetor_slide[(int)DIRECTION.RIGHT_UP] = sprite_selnetor_s_up;
-                selnetor_slide[(int)DIRECTION.RIGHT_DOWN] = sprite_selnetor_s_up_right;
-                selnetor_slide[(int)DIRECTION.LEFT_DOWN] = sprite_selnetor_s_right;
-                selnetor_slide[(int)DIRECTION.LEFT_UP] = sprite_selnetor_s_down_right;
-                selnetor_slide[(int)DIRECTION.UP] = sprite_selnetor_s_down;
-                selnetor_slide[(int)DIRECTION.RIGHT] = sprite_selnetor_s_down_left;
+                selnetor_slide[(int)DIRECTION_8.UP] = sprite_selnetor_s_up;
+                selnetor_slide[(int)DIRECTION_8.U_R] = sprite_selnetor_s_up_right;
+                selnetor_slide[(int)DIRECTION_8.RIGHT] = sprite_selnetor_s_right;
+                selnetor_slide[(int)DIRECTION_8.D_R] = sprite_selnetor_s_down_right;
+                selnetor_slide[(int)DIRECTION_8.DOWN] = sprite_selnetor_s_down;
+                selnetor_slide[(int)DIRECTION_8.D_L] = sprite_selnetor_s_down_left;
                 selnetor_slide[(int)DIRECTION.DOWN] = sprite_selnetor_s_left;
                 selnetor_slide[(int)DIRECTION.LEFT] = sprite_selnetor_s_up_left;
 
-                death_normal[(int)DIRECTION.RIGHT_UP] = sprite_selnetor_death_up;
-                death_normal[(int)DIRECTION.RIGHT_DOWN] = sprite_selnetor_death_right;
-                death_normal[(int)DIRECTION.LEFT_DOWN] = sprite_selnetor_death_din;
-                death_normal[(int)DIRECTION.LEFT_UP] = sprite_selnetor_death_left;
+                death_normal[(int)DIRECTION.UP] = sprite_selnetor_death_up;
+                death_normal[(int)DIRECTION.RIGHT] = sprite_selnetor_death_right;
+                death_normal[(int)DIRECTION.DOWN] = sprite_selnetor_death_din;
+                death_normal[(int)DIRECTION.LEFT] = sprite_selnetor_death_left;
 
-                death_fire[(int)DIRECTION.RIGHT_UP] = sprite_selnetor_death_burn_up;
-                death_fire[(int)DIRECTION.RIGHT_DOWN] = sprite_selnetor_death_burn_right;
-                death_fire[(int)DIRECTION.LEFT_DOWN] = sprite_selnetor_death_burn_din;
-                death_fire[(int)DIRECTION.LEFT_UP] = sprite_selnetor_death_burn_left;
+                death_fire[(int)DIRECTION.UP] = sprite_selnetor_death_burn_up;
+                death_fire[(int)DIRECTION.RIGHT] = sprite_selnetor_death_burn_right;
+                death_fire[(int)DIRECTION.DOWN] = sprite_selnetor_death_burn_din;
+                death_fire[(int)DIRECTION.LEFT] = sprite_selnetor_death_burn_left;
 
-                death_trap_spike[(int)DIRECTION.RIGHT_UP] = sprite_trap_spike_ldr;
-                death_trap_spike[(int)DIRECTION.RIGHT_DOWN] = sprite_trap_spike_ldu;
-                death_trap_spike[(int)DIRECTION.LEFT_DOWN] = sprite_trap_spike_dul;
-                death_trap_spike[(int)DIRECTION.LEFT_UP] = sprite_trap_spike_dlr;
+                death_trap_spike[(int)DIRECTION.UP] = sprite_trap_spike_ldr;
+                death_trap_spike[(int)DIRECTION.RIGHT] = sprite_trap_spike_ldu;
+                death_trap_spike[(int)DIRECTION.DOWN] = sprite_trap_spike_dul;
+                death_trap_spike[(int)DIRECTION.LEFT] = sprite_trap_spike_dlr;
 
-                death_trap_pitfall[(int)DIRECTION.RIGHT_UP] = sprite_trap_pitfall_up;
-                death_trap_pitfall[(int)DIRECTION.RIGHT_DOWN] = sprite_trap_pitfall_right;
-                death_trap_pitfall[(int)DIRECTION.LEFT_DOWN] = sprite_trap_pitfall_din;
-                death_trap_pitfall[(int)DIRECTION.LEFT_UP] = sprite_trap_pitfall_left;
+                death_trap_pitfall[(int)DIRECTION.UP] = sprite_trap_pitfall_up;
+                death_trap_pitfall[(int)DIRECTION.RIGHT] = sprite_trap_pitfall_right;
+                death_trap_pitfall[(int)DIRECTION.DOWN] = sprite_trap_pitfall_din;
+                death_trap_pitfall[(int)DIRECTION.LEFT] = sprite_trap_pitfall_left;
 
-                ground_hole_pitfall[(int)DIRECTION.RIGHT_UP] = sprite_ground_hole_up;
-                ground_hole_pitfall[(int)DIRECTION.RIGHT_DOWN] = sprite_ground_hole_right;
-                ground_hole_pitfall[(int)DIRECTION.LEFT_DOWN] = sprite_ground_hole_din;
-                ground_hole_pitfall[(int)DIRECTION.LEFT_UP] = sprite_ground_hole_left;
+                ground_hole_pitfall[(int)DIRECTION.UP] = sprite_ground_hole_up;
+                ground_hole_pitfall[(int)DIRECTION.RIGHT] = sprite_ground_hole_right;
+                ground_hole_pitfall[(int)DIRECTION.DOWN] = sprite_ground_hole_din;
+                ground_hole_pitfall[(int)DIRECTION.LEFT] = sprite_ground_hole_left;
 
-                death_trap_flame[(int)DIRECTION.RIGHT_UP] = sprite_puff_up;
-                death_trap_flame[(int)DIRECTION.RIGHT_DOWN] = sprite_puff_right;
-                death_trap_flame[(int)DIRECTION.LEFT_DOWN] = sprite_puff_down;
-                death_trap_flame[(int)DIRECTION.LEFT_UP] = sprite_puff_left;
+                death_trap_flame[(int)DIRECTION.UP] = sprite_puff_up;
+                death_trap_flame[(int)DIRECTION.RIGHT] = sprite_puff_right;
+                death_trap_flame[(int)DIRECTION.DOWN] = sprite_puff_down;
+                death_trap_flame[(int)DIRECTION.LEFT] = sprite_puff_left;
                 error_code = 2;
                 Texture2D texture_items = content.Load<Texture2D>("sheet/items");
                 Texture2D texture_floors = content.Load<Texture2D>("sheet/floor tiles");
@@ -705,24 +706,24 @@ namespace DralaTra
 
                 source_rect.Y = 420;
                 source_rect.X = 330;
-                floor_switch_red[(int)COLOR.RED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
-                floor_switch_red[(int)COLOR.RED].setOriginCenter();
+                floor_switch_red[0] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
+                floor_switch_red[0].setOriginCenter();
 
                 source_rect.X += 60;
-                floor_switch_blue[(int)COLOR.RED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
-                floor_switch_blue[(int)COLOR.RED].setOriginCenter();
+                floor_switch_blue[0] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
+                floor_switch_blue[0].setOriginCenter();
 
                 source_rect.X += 60;
-                floor_switch_purple[(int)COLOR.RED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
-                floor_switch_purple[(int)COLOR.RED].setOriginCenter();
+                floor_switch_purple[0] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
+                floor_switch_purple[0].setOriginCenter();
 
                 source_rect.X += 60;
-                floor_switch_green[(int)COLOR.RED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
-                floor_switch_green[(int)COLOR.RED].setOriginCenter();
+                floor_switch_green[0] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
+                floor_switch_green[0].setOriginCenter();
 
                 source_rect.X += 60;
-                floor_switch_gold[(int)COLOR.RED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
-                floor_switch_gold[(int)COLOR.RED].setOriginCenter();
+                floor_switch_gold[0] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35");
+                floor_switch_gold[0].setOriginCenter();
 
                 source_rect.Y = 420;
                 source_rect.X = 270;
@@ -737,35 +738,35 @@ namespace DralaTra
 
                 source_rect.Y = 420;
                 source_rect.X = 0;
-                oil[(int)TILE_CORNER.LEFT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.HORIZONTAL_UP] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
 
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.RIGHT_UP] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.VERTICAL_LEFT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.RIGHT_DOWN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.VERTICAL_RIGHT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.DOWN_RIGHT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_TL_OUT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.DOWN_LEFT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_TR_OUT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.UP] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_TL_IN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.UP_LEFT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_TR_IN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
 
 
                 source_rect.X = 0;
                 source_rect.Y += source_rect.Height;
-                oil[(int)TILE_CORNER.RIGHT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.HORIZONTAL_DOWN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.ALL] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.SURROUNDED] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width * 2;
-                oil[(int)TILE_CORNER.LEFT_DOWN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_BL_OUT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.LEFT_UP] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_BR_OUT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.UP_RIGHT] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_BL_IN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
                 source_rect.X += source_rect.Width;
-                oil[(int)TILE_CORNER.DOWN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
+                oil[(int)TRANSITION_TILE.CORNER_BR_IN] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "58");
 
                 for (int i = 0; i < oil.Length; i++)
                 {
@@ -774,228 +775,228 @@ namespace DralaTra
 
                 source_rect.Width = 60;
                 source_rect.Height = 60;    
-                floor_ground_dirt[(int)TILE_CORNER.RIGHT] = new Sprite[3];
-                floor_ground_dirt[(int)TILE_CORNER.LEFT] = new Sprite[3];
-                floor_ground_dirt[(int)TILE_CORNER.RIGHT_UP] = new Sprite[3];
-                floor_ground_dirt[(int)TILE_CORNER.RIGHT_DOWN] = new Sprite[3];
-                floor_ground_dirt[(int)TILE_CORNER.LEFT_UP] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.LEFT_DOWN] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.DOWN_LEFT] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.DOWN_RIGHT] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.DOWN] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.UP_RIGHT] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.UP_LEFT] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.UP] = new Sprite[1];
-                floor_ground_dirt[(int)TILE_CORNER.ALL] = new Sprite[9]; 
+                floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_DOWN] = new Sprite[3];
+                floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_UP] = new Sprite[3];
+                floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_LEFT] = new Sprite[3];
+                floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_RIGHT] = new Sprite[3];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_OUT] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_OUT] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_OUT] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_OUT] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_IN] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_IN] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_IN] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_IN] = new Sprite[1];
+                floor_ground_dirt[(int)TRANSITION_TILE.SURROUNDED] = new Sprite[9]; 
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_DOWN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2)}, false, 0, 1,0,Color.White,"" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2)}, false, 0, 1,0,Color.White,"" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_UP].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 4;
 
-                    floor_ground_dirt[(int)TILE_CORNER.LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.HORIZONTAL_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.RIGHT_UP].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_LEFT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 5 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 4;
 
-                    floor_ground_dirt[(int)TILE_CORNER.RIGHT_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.RIGHT_DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_RIGHT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 3 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.RIGHT_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.VERTICAL_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.LEFT_UP].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 4 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 4;
 
-                    floor_ground_dirt[(int)TILE_CORNER.LEFT_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.LEFT_DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 3 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 4;
 
-                    floor_ground_dirt[(int)TILE_CORNER.LEFT_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.DOWN_LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 6 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.DOWN_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.DOWN_RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 7 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.DOWN_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 8 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BR_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.UP_RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 9 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.UP_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_BL_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.UP_LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 10 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.UP_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TR_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.UP].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 11 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 3;
 
-                    floor_ground_dirt[(int)TILE_CORNER.UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.CORNER_TL_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_dirt[(int)TILE_CORNER.ALL].Length; i++)
+                for (int i = 0; i < floor_ground_dirt[(int)TRANSITION_TILE.SURROUNDED].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 5;
 
-                    floor_ground_dirt[(int)TILE_CORNER.ALL][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_dirt[(int)TRANSITION_TILE.SURROUNDED][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
 
 
-                floor_ground_stone[(int)TILE_CORNER.RIGHT] = new Sprite[3];
-                floor_ground_stone[(int)TILE_CORNER.LEFT] = new Sprite[3];
-                floor_ground_stone[(int)TILE_CORNER.RIGHT_UP] = new Sprite[3];
-                floor_ground_stone[(int)TILE_CORNER.RIGHT_DOWN] = new Sprite[3];
-                floor_ground_stone[(int)TILE_CORNER.LEFT_UP] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.LEFT_DOWN] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.DOWN_LEFT] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.DOWN_RIGHT] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.DOWN] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.UP_RIGHT] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.UP_LEFT] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.UP] = new Sprite[1];
-                floor_ground_stone[(int)TILE_CORNER.ALL] = new Sprite[8];
+                floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_DOWN] = new Sprite[3];
+                floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_UP] = new Sprite[3];
+                floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_LEFT] = new Sprite[3];
+                floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_RIGHT] = new Sprite[3];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_OUT] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_OUT] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_OUT] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_OUT] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_IN] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_IN] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_IN] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_IN] = new Sprite[1];
+                floor_ground_stone[(int)TRANSITION_TILE.SURROUNDED] = new Sprite[8];
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_DOWN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_UP].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 1;
-                    floor_ground_stone[(int)TILE_CORNER.LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.HORIZONTAL_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.RIGHT_UP].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_LEFT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 5 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 1;
-                    floor_ground_stone[(int)TILE_CORNER.RIGHT_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.RIGHT_DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_RIGHT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 3 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.RIGHT_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.VERTICAL_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.LEFT_UP].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 4 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 1;
-                    floor_ground_stone[(int)TILE_CORNER.LEFT_UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.LEFT_DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 3 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 1;
-                    floor_ground_stone[(int)TILE_CORNER.LEFT_DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.DOWN_LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 6 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.DOWN_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.DOWN_RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_OUT].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 7 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.DOWN_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_OUT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.DOWN].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 8 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.DOWN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_BR_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.UP_RIGHT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 9 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.UP_RIGHT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_BL_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.UP_LEFT].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 10 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.UP_LEFT][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_TR_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.UP].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_IN].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * 11 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 0;
-                    floor_ground_stone[(int)TILE_CORNER.UP][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.CORNER_TL_IN][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
-                for (int i = 0; i < floor_ground_stone[(int)TILE_CORNER.ALL].Length; i++)
+                for (int i = 0; i < floor_ground_stone[(int)TRANSITION_TILE.SURROUNDED].Length; i++)
                 {
                     source_rect.X = 0 + source_rect.Width * i;
                     source_rect.Y = 0 + source_rect.Height * 2;
-                    floor_ground_stone[(int)TILE_CORNER.ALL][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
+                    floor_ground_stone[(int)TRANSITION_TILE.SURROUNDED][i] = new Sprite(texture_floors, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "" + i);
                 }
 
 
@@ -1004,20 +1005,20 @@ namespace DralaTra
 
                 source_rect.X = 900;
                 source_rect.Y = 0;
-                item_switch_red[(int)VALUE.HIGH] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
-                item_switch_red[(int)VALUE.HIGH].setOriginCenter();
+                item_switch_red[1] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
+                item_switch_red[1].setOriginCenter();
                 source_rect.Y += source_rect.Height * 2;
-                item_switch_red[(int)VALUE.LOW] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
-                item_switch_red[(int)VALUE.LOW].setOriginCenter();
+                item_switch_red[0] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
+                item_switch_red[0].setOriginCenter();
 
 
                 source_rect.Y += source_rect.Height * 2;
-                item_switch_blue[(int)VALUE.HIGH] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
-                item_switch_blue[(int)VALUE.HIGH].setOriginCenter();
+                item_switch_blue[1] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
+                item_switch_blue[1].setOriginCenter();
 
                 source_rect.Y += source_rect.Height * 2;
-                item_switch_blue[(int)VALUE.LOW] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
-                item_switch_blue[(int)VALUE.LOW].setOriginCenter();
+                item_switch_blue[0] = new Sprite(texture_items, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "33");
+                item_switch_blue[0].setOriginCenter();
 
                 item_coin_bronze = new Sprite(texture_items, 15, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true, 0, 1, 0, Color.White, "25");
                 item_coin_bronze.setFrames(Sprite.createRectangles(0, 0, 60, 60, 15, item_coin_bronze.texture_sheet));
@@ -1160,7 +1161,7 @@ namespace DralaTra
 
                 source_rect.X = 0;
                 source_rect.Y = 0;
-                for (DUNGEON_TYPE i = DUNGEON_TYPE.GAS; i <= DUNGEON_TYPE.OIL; i++)
+                for (DUNGEON_TYPE i = DUNGEON_TYPE.GAS; i <= DUNGEON_TYPE.REGAL; i++)
                 {
                     source_rect.X = 0;
                     source_rect.Y = 480 + 60 * (int)i;
@@ -1260,30 +1261,30 @@ namespace DralaTra
                 source_rect.X = 0;
                 source_rect.Height = 90;
                 source_rect.Width = 60;
-                floor_switch_red[(int)COLOR.BLUE] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
-                floor_switch_red[(int)COLOR.BLUE].setOrigin(30, 60);
+                floor_switch_red[1] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
+                floor_switch_red[1].setOrigin(30, 60);
 
                 source_rect.X += 60;
-                floor_switch_blue[(int)COLOR.BLUE] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
-                floor_switch_blue[(int)COLOR.BLUE].setOrigin(30, 60);
-                floor_switch_light = floor_switch_blue[(int)COLOR.BLUE].copySprite();
+                floor_switch_blue[1] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
+                floor_switch_blue[1].setOrigin(30, 60);
+                floor_switch_light = floor_switch_blue[1].copySprite();
                 floor_switch_light.color.B = 150;
 
 
                 source_rect.X += 60;
-                floor_switch_purple[(int)COLOR.BLUE] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
-                floor_switch_purple[(int)COLOR.BLUE].setOrigin(30, 60);
+                floor_switch_purple[1] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
+                floor_switch_purple[1].setOrigin(30, 60);
 
                 source_rect.X += 60;
-                floor_switch_green[(int)COLOR.BLUE] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
-                floor_switch_green[(int)COLOR.BLUE].setOrigin(30, 60);
+                floor_switch_green[1] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
+                floor_switch_green[1].setOrigin(30, 60);
 
                 source_rect.X += 60;
-                floor_switch_gold[(int)COLOR.BLUE] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
-                floor_switch_gold[(int)COLOR.BLUE].setOrigin(30, 60);
+                floor_switch_gold[1] = new Sprite(texture_barriers, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "35", 4);
+                floor_switch_gold[1].setOrigin(30, 60);
 
                 source_rect.X += 60;
-                floor_switch_gray = floor_switch_purple[(int)COLOR.BLUE].copySprite();
+                floor_switch_gray = floor_switch_purple[1].copySprite();
 
                 source_rect.Width = 60;
                 source_rect.Height = 60;
@@ -1306,33 +1307,33 @@ namespace DralaTra
 
                 source_rect.X = 0;
                 source_rect.Y = 0;
-                pitfall_hole[(int)TILE_CORNER.LEFT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.HORIZONTAL_UP] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.RIGHT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.HORIZONTAL_DOWN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.RIGHT_DOWN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.VERTICAL_RIGHT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.RIGHT_UP] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.VERTICAL_LEFT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.DOWN_RIGHT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_TL_OUT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.DOWN_LEFT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_TR_OUT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.LEFT_DOWN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_BL_OUT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.LEFT_UP] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_BR_OUT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
 
                 source_rect.X = 0;
                 source_rect.Y = 0 + source_rect.Height;
-                pitfall_hole[(int)TILE_CORNER.UP] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_TL_IN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.UP_LEFT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_TR_IN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.UP_RIGHT] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_BL_IN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.DOWN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.CORNER_BR_IN] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
                 source_rect.X += source_rect.Width;
-                pitfall_hole[(int)TILE_CORNER.ALL] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
+                pitfall_hole[(int)TRANSITION_TILE.SURROUNDED] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { new Vector2(source_rect.Width / 2, source_rect.Height / 2) }, false, 0, 1, 0, Color.White, "53");
 
                 source_rect.X = 300;
                 source_rect.Y = 180;
@@ -1502,7 +1503,7 @@ namespace DralaTra
 
 
 
-                er = new Vector2(45, 75);
+                Vector2 er = new Vector2(45, 75);
                 source_rect.Width = 90;
                 source_rect.Height = 120;
 
@@ -1614,18 +1615,18 @@ namespace DralaTra
                 Texture2D scorps = content.Load<Texture2D>("sheet/units/scorpion down");
                 Texture2D scorpw = content.Load<Texture2D>("sheet/units/scorpion left");
 
-                mon_scropion_opening[(int)DIRECTION.RIGHT_UP] = new Sprite(scorpn, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
-                mon_scropion_opening[(int)DIRECTION.RIGHT_UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.RIGHT_UP].texture_sheet));
-                mon_scropion_opening[(int)DIRECTION.RIGHT_UP].setOriginCenter();
-                mon_scropion_opening[(int)DIRECTION.RIGHT_DOWN] = new Sprite(scorpe, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
-                mon_scropion_opening[(int)DIRECTION.RIGHT_DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.RIGHT_DOWN].texture_sheet));
-                mon_scropion_opening[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
-                mon_scropion_opening[(int)DIRECTION.LEFT_DOWN] = new Sprite(scorps, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
-                mon_scropion_opening[(int)DIRECTION.LEFT_DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.LEFT_DOWN].texture_sheet));
-                mon_scropion_opening[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
-                mon_scropion_opening[(int)DIRECTION.LEFT_UP] = new Sprite(scorpw, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
-                mon_scropion_opening[(int)DIRECTION.LEFT_UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.LEFT_UP].texture_sheet));
-                mon_scropion_opening[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                mon_scropion_opening[(int)DIRECTION.UP] = new Sprite(scorpn, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
+                mon_scropion_opening[(int)DIRECTION.UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.UP].texture_sheet));
+                mon_scropion_opening[(int)DIRECTION.UP].setOriginCenter();
+                mon_scropion_opening[(int)DIRECTION.RIGHT] = new Sprite(scorpe, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
+                mon_scropion_opening[(int)DIRECTION.RIGHT].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.RIGHT].texture_sheet));
+                mon_scropion_opening[(int)DIRECTION.RIGHT].setOriginCenter();
+                mon_scropion_opening[(int)DIRECTION.DOWN] = new Sprite(scorps, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
+                mon_scropion_opening[(int)DIRECTION.DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.DOWN].texture_sheet));
+                mon_scropion_opening[(int)DIRECTION.DOWN].setOriginCenter();
+                mon_scropion_opening[(int)DIRECTION.LEFT] = new Sprite(scorpw, 5, .2f / 3, new Rectangle[] { }, new Vector2[] { }, false,0,1,0,Color.White,"scrp",2);
+                mon_scropion_opening[(int)DIRECTION.LEFT].setFrames(Sprite.createRectangles(0, 0, 120, 120, 5, mon_scropion_opening[(int)DIRECTION.LEFT].texture_sheet));
+                mon_scropion_opening[(int)DIRECTION.LEFT].setOriginCenter();
 
 
                 for (int i = 0; i < 4; i++)
@@ -1637,44 +1638,44 @@ namespace DralaTra
                 }
 
 
-                mon_scropion_close[(int)DIRECTION.RIGHT_UP] = new Sprite(scorpn, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_close[(int)DIRECTION.RIGHT_UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.RIGHT_UP].texture_sheet));
-                mon_scropion_close[(int)DIRECTION.RIGHT_UP].setOriginCenter();
-                mon_scropion_close[(int)DIRECTION.RIGHT_DOWN] = new Sprite(scorpe, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_close[(int)DIRECTION.RIGHT_DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.RIGHT_DOWN].texture_sheet));
-                mon_scropion_close[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
-                mon_scropion_close[(int)DIRECTION.LEFT_DOWN] = new Sprite(scorps, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_close[(int)DIRECTION.LEFT_DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.LEFT_DOWN].texture_sheet));
-                mon_scropion_close[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
-                mon_scropion_close[(int)DIRECTION.LEFT_UP] = new Sprite(scorpw, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_close[(int)DIRECTION.LEFT_UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.LEFT_UP].texture_sheet));
-                mon_scropion_close[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                mon_scropion_close[(int)DIRECTION.UP] = new Sprite(scorpn, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_close[(int)DIRECTION.UP].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.UP].texture_sheet));
+                mon_scropion_close[(int)DIRECTION.UP].setOriginCenter();
+                mon_scropion_close[(int)DIRECTION.RIGHT] = new Sprite(scorpe, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_close[(int)DIRECTION.RIGHT].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.RIGHT].texture_sheet));
+                mon_scropion_close[(int)DIRECTION.RIGHT].setOriginCenter();
+                mon_scropion_close[(int)DIRECTION.DOWN] = new Sprite(scorps, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_close[(int)DIRECTION.DOWN].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.DOWN].texture_sheet));
+                mon_scropion_close[(int)DIRECTION.DOWN].setOriginCenter();
+                mon_scropion_close[(int)DIRECTION.LEFT] = new Sprite(scorpw, 1, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_close[(int)DIRECTION.LEFT].setFrames(Sprite.createRectangles(0, 0, 120, 120, 1, mon_scropion_close[(int)DIRECTION.LEFT].texture_sheet));
+                mon_scropion_close[(int)DIRECTION.LEFT].setOriginCenter();
 
-                mon_scropion_moving[(int)DIRECTION.RIGHT_UP] = new Sprite(scorpn, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_moving[(int)DIRECTION.RIGHT_UP].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.RIGHT_UP].texture_sheet));
-                mon_scropion_moving[(int)DIRECTION.RIGHT_UP].setOriginCenter();
-                mon_scropion_moving[(int)DIRECTION.RIGHT_DOWN] = new Sprite(scorpe, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_moving[(int)DIRECTION.RIGHT_DOWN].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.RIGHT_DOWN].texture_sheet));
-                mon_scropion_moving[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
-                mon_scropion_moving[(int)DIRECTION.LEFT_DOWN] = new Sprite(scorps, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_moving[(int)DIRECTION.LEFT_DOWN].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.LEFT_DOWN].texture_sheet));
-                mon_scropion_moving[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
-                mon_scropion_moving[(int)DIRECTION.LEFT_UP] = new Sprite(scorpw, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2 );
-                mon_scropion_moving[(int)DIRECTION.LEFT_UP].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.LEFT_UP].texture_sheet));
-                mon_scropion_moving[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                mon_scropion_moving[(int)DIRECTION.UP] = new Sprite(scorpn, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_moving[(int)DIRECTION.UP].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.UP].texture_sheet));
+                mon_scropion_moving[(int)DIRECTION.UP].setOriginCenter();
+                mon_scropion_moving[(int)DIRECTION.RIGHT] = new Sprite(scorpe, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_moving[(int)DIRECTION.RIGHT].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.RIGHT].texture_sheet));
+                mon_scropion_moving[(int)DIRECTION.RIGHT].setOriginCenter();
+                mon_scropion_moving[(int)DIRECTION.DOWN] = new Sprite(scorps, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_moving[(int)DIRECTION.DOWN].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.DOWN].texture_sheet));
+                mon_scropion_moving[(int)DIRECTION.DOWN].setOriginCenter();
+                mon_scropion_moving[(int)DIRECTION.LEFT] = new Sprite(scorpw, 15, .2f / 3, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2 );
+                mon_scropion_moving[(int)DIRECTION.LEFT].setFrames(Sprite.createRectangles(0, 120, 120, 120, 15, mon_scropion_moving[(int)DIRECTION.LEFT].texture_sheet));
+                mon_scropion_moving[(int)DIRECTION.LEFT].setOriginCenter();
 
-                mon_scropion_charging[(int)DIRECTION.RIGHT_UP] = new Sprite(scorpn, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_charging[(int)DIRECTION.RIGHT_UP].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.RIGHT_UP].texture_sheet));
-                mon_scropion_charging[(int)DIRECTION.RIGHT_UP].setOriginCenter();
-                mon_scropion_charging[(int)DIRECTION.RIGHT_DOWN] = new Sprite(scorpe, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true, 0, 1, 0, Color.White,"scrp",2);
-                mon_scropion_charging[(int)DIRECTION.RIGHT_DOWN].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.RIGHT_DOWN].texture_sheet));
-                mon_scropion_charging[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
-                mon_scropion_charging[(int)DIRECTION.LEFT_DOWN] = new Sprite(scorps, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
-                mon_scropion_charging[(int)DIRECTION.LEFT_DOWN].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.LEFT_DOWN].texture_sheet));
-                mon_scropion_charging[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
-                mon_scropion_charging[(int)DIRECTION.LEFT_UP] = new Sprite(scorpw, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true, 0,1,0,Color.White,"scrp",2);
-                mon_scropion_charging[(int)DIRECTION.LEFT_UP].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.LEFT_UP].texture_sheet));
-                mon_scropion_charging[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                mon_scropion_charging[(int)DIRECTION.UP] = new Sprite(scorpn, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_charging[(int)DIRECTION.UP].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.UP].texture_sheet));
+                mon_scropion_charging[(int)DIRECTION.UP].setOriginCenter();
+                mon_scropion_charging[(int)DIRECTION.RIGHT] = new Sprite(scorpe, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true, 0, 1, 0, Color.White,"scrp",2);
+                mon_scropion_charging[(int)DIRECTION.RIGHT].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.RIGHT].texture_sheet));
+                mon_scropion_charging[(int)DIRECTION.RIGHT].setOriginCenter();
+                mon_scropion_charging[(int)DIRECTION.DOWN] = new Sprite(scorps, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"scrp",2);
+                mon_scropion_charging[(int)DIRECTION.DOWN].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.DOWN].texture_sheet));
+                mon_scropion_charging[(int)DIRECTION.DOWN].setOriginCenter();
+                mon_scropion_charging[(int)DIRECTION.LEFT] = new Sprite(scorpw, 15, .2f / 6, new Rectangle[] { }, new Vector2[] { }, true, 0,1,0,Color.White,"scrp",2);
+                mon_scropion_charging[(int)DIRECTION.LEFT].setFrames(Sprite.createRectangles(0, 480, 120, 120, 15, mon_scropion_charging[(int)DIRECTION.LEFT].texture_sheet));
+                mon_scropion_charging[(int)DIRECTION.LEFT].setOriginCenter();
                 source_rect.X = 0;
                 source_rect.Y = 0;
                 source_rect.Width = 90;
@@ -1699,30 +1700,30 @@ namespace DralaTra
                 sgreen.setFrames(Sprite.createRectangles(0, 0, 90, 90, 30, spinng));
                 sgreen.setOrigin(43, 39);
 
-                monster_spinner_green[(int)DIRECTION.RIGHT_UP] = sgreen;
-                monster_spinner_green[(int)DIRECTION.RIGHT_DOWN] = sgreen;
-                monster_spinner_green[(int)DIRECTION.LEFT_DOWN] = sgreen;
-                monster_spinner_green[(int)DIRECTION.LEFT_UP] = sgreen;
+                monster_spinner_green[(int)DIRECTION.UP] = sgreen;
+                monster_spinner_green[(int)DIRECTION.RIGHT] = sgreen;
+                monster_spinner_green[(int)DIRECTION.DOWN] = sgreen;
+                monster_spinner_green[(int)DIRECTION.LEFT] = sgreen;
 
                 Sprite spurp = new Sprite(spinnp, 30, 1f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"60",4);
 
                 spurp.setFrames(Sprite.createRectangles(0, 0, 90, 90, 30, spinnp));
                 spurp.setOrigin(43, 39);
 
-                monster_spinner_purple[(int)DIRECTION.RIGHT_UP] = spurp;
-                monster_spinner_purple[(int)DIRECTION.RIGHT_DOWN] = spurp;
-                monster_spinner_purple[(int)DIRECTION.LEFT_DOWN] = spurp;
-                monster_spinner_purple[(int)DIRECTION.LEFT_UP] = spurp;
+                monster_spinner_purple[(int)DIRECTION.UP] = spurp;
+                monster_spinner_purple[(int)DIRECTION.RIGHT] = spurp;
+                monster_spinner_purple[(int)DIRECTION.DOWN] = spurp;
+                monster_spinner_purple[(int)DIRECTION.LEFT] = spurp;
 
                 Sprite sgold = new Sprite(spinngo, 30, 1f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"61",4);
 
                 sgold.setFrames(Sprite.createRectangles(0, 0, 90, 90, 30, spinngo));
                 sgold.setOrigin(43, 39);
 
-                monster_spinner_gold[(int)DIRECTION.RIGHT_UP] = sgold;
-                monster_spinner_gold[(int)DIRECTION.RIGHT_DOWN] = sgold;
-                monster_spinner_gold[(int)DIRECTION.LEFT_DOWN] = sgold;
-                monster_spinner_gold[(int)DIRECTION.LEFT_UP] = sgold;
+                monster_spinner_gold[(int)DIRECTION.UP] = sgold;
+                monster_spinner_gold[(int)DIRECTION.RIGHT] = sgold;
+                monster_spinner_gold[(int)DIRECTION.DOWN] = sgold;
+                monster_spinner_gold[(int)DIRECTION.LEFT] = sgold;
 
 
                 source_rect.Width = 150;
@@ -1742,10 +1743,10 @@ namespace DralaTra
                 sred.setFrames(Sprite.createRectangles(0, 0, 90, 120, 30, spotl));
                 sred.setOriginCenter();
 
-                monster_spot_light[(int)DIRECTION.RIGHT_UP] = sred;
-                monster_spot_light[(int)DIRECTION.RIGHT_DOWN] = sred;
-                monster_spot_light[(int)DIRECTION.LEFT_DOWN] = sred;
-                monster_spot_light[(int)DIRECTION.LEFT_UP] = sred;
+                monster_spot_light[(int)DIRECTION.UP] = sred;
+                monster_spot_light[(int)DIRECTION.RIGHT] = sred;
+                monster_spot_light[(int)DIRECTION.DOWN] = sred;
+                monster_spot_light[(int)DIRECTION.LEFT] = sred;
 
                 source_rect.Width = 120;
                 source_rect.Height = 120;
@@ -1754,24 +1755,24 @@ namespace DralaTra
 
                 source_rect.X = 0;
                 source_rect.Y = 126;
-                monster_cannon[(int)DIRECTION.RIGHT_UP] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true,0,1,0,Color.White,"62",2);
-                monster_cannon[(int)DIRECTION.RIGHT_UP].setOriginCenter();
+                monster_cannon[(int)DIRECTION.UP] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true,0,1,0,Color.White,"62",2);
+                monster_cannon[(int)DIRECTION.UP].setOriginCenter();
 
                 source_rect.X = 0 + source_rect.Width;
 
-                monster_cannon[(int)DIRECTION.RIGHT_DOWN] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
-                monster_cannon[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
+                monster_cannon[(int)DIRECTION.RIGHT] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
+                monster_cannon[(int)DIRECTION.RIGHT].setOriginCenter();
 
                 source_rect.X = 0;
                 source_rect.Y = 246;
 
-                monster_cannon[(int)DIRECTION.LEFT_DOWN] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
-                monster_cannon[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
+                monster_cannon[(int)DIRECTION.DOWN] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
+                monster_cannon[(int)DIRECTION.DOWN].setOriginCenter();
 
                 source_rect.X = 0 + source_rect.Width;
 
-                monster_cannon[(int)DIRECTION.LEFT_UP] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
-                monster_cannon[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                monster_cannon[(int)DIRECTION.LEFT] = new Sprite(tower_gas, 1, 1, new Rectangle[] { source_rect },new Vector2[] { }, true, 0,1,0,Color.White,"62",2);
+                monster_cannon[(int)DIRECTION.LEFT].setOriginCenter();
 
                 Sprite scann = new Sprite(cann, 30, 1f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"63",4);
                 scann.setFrames(Sprite.createRectangles(0, 0, 90, 90, 30, cann));
@@ -1781,23 +1782,23 @@ namespace DralaTra
                 scannD.setFrames(Sprite.createRectangles(0, 0, 90, 90, 30, explos));
                 scannD.setOriginCenter();
 
-                monster_cannon_ball[(int)DIRECTION.RIGHT_UP] = scann.copySprite();
-                monster_cannon_ball[(int)DIRECTION.RIGHT_UP].rotation = MathHelper.ToRadians(-90);
-                monster_cannon_ball[(int)DIRECTION.RIGHT_DOWN] = scann.copySprite();
-                monster_cannon_ball[(int)DIRECTION.RIGHT_DOWN].rotation = MathHelper.ToRadians(0);
-                monster_cannon_ball[(int)DIRECTION.LEFT_DOWN] = scann.copySprite();
-                monster_cannon_ball[(int)DIRECTION.LEFT_DOWN].rotation = MathHelper.ToRadians(90);
-                monster_cannon_ball[(int)DIRECTION.LEFT_UP] = scann.copySprite();
-                monster_cannon_ball[(int)DIRECTION.LEFT_UP].rotation = MathHelper.ToRadians(180);
+                monster_cannon_ball[(int)DIRECTION.UP] = scann.copySprite();
+                monster_cannon_ball[(int)DIRECTION.UP].rotation = MathHelper.ToRadians(-90);
+                monster_cannon_ball[(int)DIRECTION.RIGHT] = scann.copySprite();
+                monster_cannon_ball[(int)DIRECTION.RIGHT].rotation = MathHelper.ToRadians(0);
+                monster_cannon_ball[(int)DIRECTION.DOWN] = scann.copySprite();
+                monster_cannon_ball[(int)DIRECTION.DOWN].rotation = MathHelper.ToRadians(90);
+                monster_cannon_ball[(int)DIRECTION.LEFT] = scann.copySprite();
+                monster_cannon_ball[(int)DIRECTION.LEFT].rotation = MathHelper.ToRadians(180);
 
-                monster_cannon_ball_death[(int)DIRECTION.RIGHT_UP] = scannD.copySprite();
-                monster_cannon_ball_death[(int)DIRECTION.RIGHT_UP].rotation = MathHelper.ToRadians(-90);
-                monster_cannon_ball_death[(int)DIRECTION.RIGHT_DOWN] = scannD.copySprite();
-                monster_cannon_ball_death[(int)DIRECTION.RIGHT_DOWN].rotation = MathHelper.ToRadians(0);
-                monster_cannon_ball_death[(int)DIRECTION.LEFT_DOWN] = scannD.copySprite();
-                monster_cannon_ball_death[(int)DIRECTION.LEFT_DOWN].rotation = MathHelper.ToRadians(90);
-                monster_cannon_ball_death[(int)DIRECTION.LEFT_UP] = scannD.copySprite();
-                monster_cannon_ball_death[(int)DIRECTION.LEFT_UP].rotation = MathHelper.ToRadians(180);
+                monster_cannon_ball_death[(int)DIRECTION.UP] = scannD.copySprite();
+                monster_cannon_ball_death[(int)DIRECTION.UP].rotation = MathHelper.ToRadians(-90);
+                monster_cannon_ball_death[(int)DIRECTION.RIGHT] = scannD.copySprite();
+                monster_cannon_ball_death[(int)DIRECTION.RIGHT].rotation = MathHelper.ToRadians(0);
+                monster_cannon_ball_death[(int)DIRECTION.DOWN] = scannD.copySprite();
+                monster_cannon_ball_death[(int)DIRECTION.DOWN].rotation = MathHelper.ToRadians(90);
+                monster_cannon_ball_death[(int)DIRECTION.LEFT] = scannD.copySprite();
+                monster_cannon_ball_death[(int)DIRECTION.LEFT].rotation = MathHelper.ToRadians(180);
 
                 boss_blue_flame_moving = new Sprite(blue_flame, 15, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true, 0, 1, 0, Color.White, "mini boss moving", 10f);
                 boss_blue_flame_moving.setFrames(Sprite.createRectangles(120, 0, 120, 120, 15, blue_flame));
@@ -1993,27 +1994,27 @@ namespace DralaTra
                 boulder = new Sprite(boulder_big, 1, 1, new Rectangle[] { boulder_big.Bounds }, new Vector2[] { }, true,0,.8f,0,Color.White,"",4);
                 boulder.setOriginCenter();
 
-                wheel[(int)DIRECTION.RIGHT_UP] = new Sprite(wheel_vert, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { },true,0,1,0,Color.White,"df");
-                wheel[(int)DIRECTION.RIGHT_UP].setFrames(Sprite.createRectangles(0, 0, 36, 60, 30, wheel_vert));
-                wheel[(int)DIRECTION.RIGHT_UP].setOrigin(19, 30);
+                wheel[(int)DIRECTION.UP] = new Sprite(wheel_vert, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { },true,0,1,0,Color.White,"df");
+                wheel[(int)DIRECTION.UP].setFrames(Sprite.createRectangles(0, 0, 36, 60, 30, wheel_vert));
+                wheel[(int)DIRECTION.UP].setOrigin(19, 30);
 
-                List<Rectangle> lsR = new List<Rectangle>(wheel[(int)DIRECTION.RIGHT_UP].getFrames);
+                List<Rectangle> lsR = new List<Rectangle>(wheel[(int)DIRECTION.UP].getFrames);
                 lsR.Reverse();
 
-                wheel[(int)DIRECTION.LEFT_DOWN] = new Sprite(wheel_vert, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
-                wheel[(int)DIRECTION.LEFT_DOWN].setFrames(lsR.ToArray());
-                wheel[(int)DIRECTION.LEFT_DOWN].setOrigin(19, 30);
+                wheel[(int)DIRECTION.DOWN] = new Sprite(wheel_vert, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
+                wheel[(int)DIRECTION.DOWN].setFrames(lsR.ToArray());
+                wheel[(int)DIRECTION.DOWN].setOrigin(19, 30);
 
-                wheel[(int)DIRECTION.LEFT_UP] = new Sprite(wheel_horz, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
-                wheel[(int)DIRECTION.LEFT_UP].setFrames(Sprite.createRectangles(0, 0, 60, 45, 30, wheel_horz));
-                wheel[(int)DIRECTION.LEFT_UP].setOrigin(30, 27);
+                wheel[(int)DIRECTION.LEFT] = new Sprite(wheel_horz, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
+                wheel[(int)DIRECTION.LEFT].setFrames(Sprite.createRectangles(0, 0, 60, 45, 30, wheel_horz));
+                wheel[(int)DIRECTION.LEFT].setOrigin(30, 27);
 
-                lsR = new List<Rectangle>(wheel[(int)DIRECTION.LEFT_UP].getFrames);
+                lsR = new List<Rectangle>(wheel[(int)DIRECTION.LEFT].getFrames);
                 lsR.Reverse();
 
-                wheel[(int)DIRECTION.RIGHT_DOWN] = new Sprite(wheel_horz, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
-                wheel[(int)DIRECTION.RIGHT_DOWN].setFrames(lsR.ToArray());
-                wheel[(int)DIRECTION.RIGHT_DOWN].setOrigin(30, 27);
+                wheel[(int)DIRECTION.RIGHT] = new Sprite(wheel_horz, 4, 2f / 30, new Rectangle[] { }, new Vector2[] { }, true,0,1,0,Color.White,"df");
+                wheel[(int)DIRECTION.RIGHT].setFrames(lsR.ToArray());
+                wheel[(int)DIRECTION.RIGHT].setOrigin(30, 27);
 
 
 
@@ -2035,26 +2036,26 @@ namespace DralaTra
                 source_rect.Y = 0;
                 source_rect.Width = 60;
                 source_rect.Height = 60;
-                mon_gas_tower_ball[(int)DIRECTION.RIGHT_UP] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
-                mon_gas_tower_ball[(int)DIRECTION.RIGHT_UP].setOriginCenter();
+                mon_gas_tower_ball[(int)DIRECTION.UP] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
+                mon_gas_tower_ball[(int)DIRECTION.UP].setOriginCenter();
 
                 source_rect.X = 0 + source_rect.Width * 1;
                 source_rect.Width = 60;
                 source_rect.Height = 60;
-                mon_gas_tower_ball[(int)DIRECTION.RIGHT_DOWN] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
-                mon_gas_tower_ball[(int)DIRECTION.RIGHT_DOWN].setOriginCenter();
+                mon_gas_tower_ball[(int)DIRECTION.RIGHT] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
+                mon_gas_tower_ball[(int)DIRECTION.RIGHT].setOriginCenter();
 
                 source_rect.X = 0 + source_rect.Width * 2;
                 source_rect.Width = 60;
                 source_rect.Height = 60;
-                mon_gas_tower_ball[(int)DIRECTION.LEFT_DOWN] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
-                mon_gas_tower_ball[(int)DIRECTION.LEFT_DOWN].setOriginCenter();
+                mon_gas_tower_ball[(int)DIRECTION.DOWN] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
+                mon_gas_tower_ball[(int)DIRECTION.DOWN].setOriginCenter();
 
                 source_rect.X = 0 + source_rect.Width * 3;
                 source_rect.Width = 60;
                 source_rect.Height = 60;
-                mon_gas_tower_ball[(int)DIRECTION.LEFT_UP] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
-                mon_gas_tower_ball[(int)DIRECTION.LEFT_UP].setOriginCenter();
+                mon_gas_tower_ball[(int)DIRECTION.LEFT] = new Sprite(trapps, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, true,0,1,0,Color.White,"62",5f);
+                mon_gas_tower_ball[(int)DIRECTION.LEFT].setOriginCenter();
 
                 mon_boss_tower_ball = new Sprite[4];
 
@@ -2191,13 +2192,13 @@ namespace DralaTra
 
                 source_rect.Y = 0;
                 source_rect.X = 0 + source_rect.Width * 1;
-                door_master[(int)DIRECTION.RIGHT_UP] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
-                door_master[(int)DIRECTION.RIGHT_UP].setOrigin(120, 75);
+                door_master[(int)DIRECTION.UP] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
+                door_master[(int)DIRECTION.UP].setOrigin(120, 75);
 
                 source_rect.Y = 0 + source_rect.Height * 1;
                 source_rect.X = 0 + source_rect.Width * 1;
-                door_master[(int)DIRECTION.RIGHT_DOWN] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
-                door_master[(int)DIRECTION.RIGHT_DOWN].setOrigin(120, 75);
+                door_master[(int)DIRECTION.RIGHT] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
+                door_master[(int)DIRECTION.RIGHT].setOrigin(120, 75);
 
 
                 source_rect.Width = 120;
@@ -2205,15 +2206,15 @@ namespace DralaTra
 
                 source_rect.X = 0 + source_rect.Width * 2;
                 source_rect.Y = 0 + source_rect.Height * 2;
-                door_silver[(int)DIRECTION.RIGHT_UP] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
-                door_silver[(int)DIRECTION.RIGHT_UP].setOrigin(60, 75);
+                door_silver[(int)DIRECTION.UP] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
+                door_silver[(int)DIRECTION.UP].setOrigin(60, 75);
 
                 source_rect.X = 0 + source_rect.Width * 3;
                 source_rect.Y = 0 + source_rect.Height * 2;
-                door_silver[(int)DIRECTION.RIGHT_DOWN] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
-                door_silver[(int)DIRECTION.RIGHT_DOWN].setOrigin(60, 75);
+                door_silver[(int)DIRECTION.RIGHT] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
+                door_silver[(int)DIRECTION.RIGHT].setOrigin(60, 75);
 
-                for (DUNGEON_TYPE tt = DUNGEON_TYPE.GAS; tt <= DUNGEON_TYPE.OIL; tt++)
+                for (DUNGEON_TYPE tt = DUNGEON_TYPE.GAS; tt <= DUNGEON_TYPE.REGAL; tt++)
                 {
                     for (DralaTra.Pickups.TABLET_PIECE tp = DralaTra.Pickups.TABLET_PIECE.TOP; tp <= DralaTra.Pickups.TABLET_PIECE.RIGHT; tp++)
                     {
@@ -2244,8 +2245,8 @@ namespace DralaTra
                     door_symbol_lit[(int)tp] = new Sprite(texture_tablets, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "");
                     door_symbol_lit[(int)tp].setOriginCenter();
                 }
-                ice = content.Load<Texture2D>("sheet/ice sheet");
-                ice_explsion = content.Load<Texture2D>("sheet/ice explosion");
+                Texture2D ice = content.Load<Texture2D>("sheet/ice sheet");
+                Texture2D ice_explsion = content.Load<Texture2D>("sheet/ice explosion");
 
 
                 source_rect.Width = 120 * 2;

@@ -14,9 +14,7 @@ using DorlaLin.ControlManager;
 using DorlaLin.Graphics;
 
 using DralaTra.Pickups;
-using DralaTra.Spikies;
 using DralaTra.BoardPieces;
-using DralaTra.Saviors;
 
 namespace DralaTra
 {
@@ -415,12 +413,12 @@ namespace DralaTra
 
         private void selectDifficulty(GameTime game_time)
         {
-            if (this.main_controller.B == BUTTONSTATE.pressed)
+            if (this.main_controller.B == BUTTONSTATE.PRESSED)
             {
                 this.select_difficulty = false;
                 return;
             }
-            if (this.main_controller.A == BUTTONSTATE.pressed)
+            if (this.main_controller.A == BUTTONSTATE.PRESSED)
             {
                 MainGame new_game = new MainGame(game, main_content, this.menu_saves[this.current_file_index]);
                
@@ -428,14 +426,14 @@ namespace DralaTra
                 this.menu_saves[this.current_file_index].dungeon.player.Difficulty = (GAME_DIFFICULTY)this.current_diffculty_index;
                 this.game_manager.changeScene(new_game, false);
             }
-            if (this.main_controller.DpadDown == BUTTONSTATE.pressed ||
-                   this.main_controller.StickLeftDown == BUTTONSTATE.pressed)
+            if (this.main_controller.DpadDown == BUTTONSTATE.PRESSED ||
+                   this.main_controller.StickLeftDown == BUTTONSTATE.PRESSED)
             {
                 this.current_diffculty_index = (this.current_diffculty_index + 1) % 3;
                 Game1.music_player.playSound("MenuDown");               
             }
-            else if (this.main_controller.DpadUp == BUTTONSTATE.pressed ||
-               this.main_controller.StickLeftUp == BUTTONSTATE.pressed)
+            else if (this.main_controller.DpadUp == BUTTONSTATE.PRESSED ||
+               this.main_controller.StickLeftUp == BUTTONSTATE.PRESSED)
             {
                 this.current_diffculty_index--;
                 if (this.current_diffculty_index < 0)
@@ -471,19 +469,19 @@ namespace DralaTra
                 
                 return;
             }
-            if (this.main_controller.B == BUTTONSTATE.pressed)
+            if (this.main_controller.B == BUTTONSTATE.PRESSED)
             {
                 this.game_manager.exitScene();
             }
-            if (this.main_controller.DpadDown == BUTTONSTATE.pressed ||
-                this.main_controller.StickLeftDown == BUTTONSTATE.pressed)
+            if (this.main_controller.DpadDown == BUTTONSTATE.PRESSED ||
+                this.main_controller.StickLeftDown == BUTTONSTATE.PRESSED)
             {
                 this.current_file_index = (this.current_file_index + 1) % this.menu_saves.Length;
                 Game1.music_player.playSound("MenuDown");
 
             }
-            else if (this.main_controller.DpadUp == BUTTONSTATE.pressed ||
-                this.main_controller.StickLeftUp == BUTTONSTATE.pressed)
+            else if (this.main_controller.DpadUp == BUTTONSTATE.PRESSED ||
+                this.main_controller.StickLeftUp == BUTTONSTATE.PRESSED)
             {
                 this.current_file_index--;
                 if (this.current_file_index < 0)
@@ -492,7 +490,7 @@ namespace DralaTra
                 }
                 Game1.music_player.playSound("MenuUp");
             }
-            if (this.main_controller.A == BUTTONSTATE.pressed)
+            if (this.main_controller.A == BUTTONSTATE.PRESSED)
             {
                 if (!this.menu_saves[this.current_file_index].new_game)
                 {
@@ -506,7 +504,7 @@ namespace DralaTra
                     select_difficulty = true;
                 }
             }
-            else if (this.main_controller.X == BUTTONSTATE.pressed)
+            else if (this.main_controller.X == BUTTONSTATE.PRESSED)
             {
                 if (!this.menu_saves[this.current_file_index].new_game)
                 {

@@ -210,7 +210,7 @@ namespace DralaTra.Pickups
                     break;
                 case CHEST_STATE.CLOSED:
                     if (dungeon.player.position_current == activation_position) { CAN_OPEN = true; }
-                    if (dungeon.player.position_current == activation_position && dungeon.player.moving_direction == MOVING.NONE && dungeon.player.controller.A == ControlManager.BUTTONSTATE.PRESSED
+                    if (dungeon.player.position_current == activation_position && dungeon.player.controller.A == DorlaLin.ControlManager.BUTTONSTATE.PRESSED
                         && !dungeon.player.Moving)
                     {
                         Game1.music_player.playSound(cue_chest_open); state = CHEST_STATE.OPEN; draw_pickup.sprite = SpriteHolder.item_chest_master_back[1];

@@ -24,7 +24,7 @@ namespace DralaTra.Pickups
                     Game1.music_player.playSound(cue_name_down);
                     dungeon.floors[dungeon.current_floor].switch_blue_down = true; } }
 
-            draw_pickup.sprite = SpriteHolder.ItemSwitchBlue(dungeon.floors[j].switch_blue_down);
+            draw_pickup.sprite = SpriteHolder.ItemSwitchBlue(dungeon.floors[floor].switch_blue_down);
 
             return false;
         }

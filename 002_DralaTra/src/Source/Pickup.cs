@@ -14,7 +14,7 @@ namespace DralaTra
         public Dungeon dungeon;
         public int id_number;
         public int type;
-        protected int j;
+        protected int floor;
         public bool active;
         protected bool collected;
         public Notification notification;
@@ -73,7 +73,7 @@ namespace DralaTra
             id_number = id;
             this.dungeon = dungeon;
             this.position = position;
-            j = floor;
+            this.floor = floor;
             note_unlocked = new Point();
             is_buried = false;
             collected = false;
@@ -100,7 +100,7 @@ namespace DralaTra
         { collected = true; }
 
         public virtual void resetPickup(bool gameover)
-        { collected = false; dungeon.floors[j].id_pickups[position.X, position.Y] = id_number; is_buried = was_buried; active = true; }
+        { collected = false; dungeon.floors[floor].id_pickups[position.X, position.Y] = id_number; is_buried = was_buried; active = true; }
 
         public virtual void draw(List<DrawData> layer)
         { }

@@ -239,7 +239,7 @@ namespace DralaTra {
                 notification_positions[x] = 77 + x * size.Y;
             }
 
-            for (DUNGEON_TYPE temp = DUNGEON_TYPE.GAS; temp <= DUNGEON_TYPE.WATER; temp++) {
+            for (DUNGEON_TYPE temp = DUNGEON_TYPE.GAS; temp <= DUNGEON_TYPE.REGAL; temp++) {
                 tl_item_positions[(int)temp] = new Vector2(485, 39);
                 tl_item_positions[6 + (int)temp] = new Vector2(485, 39);
                 tl_item_positions[3 + (int)temp] = new Vector2(485, 39);
@@ -631,7 +631,7 @@ namespace DralaTra {
 
             DralaTra.BoardPieces.Player player = dungeon.player;
             tl_bar_gas.ScaleX = dungeon.player.timeGas * 15;
-            tl_bar_torch.ScaleX = dungeon.player.torch_time_left * .1f;
+            tl_bar_torch.ScaleX = (float)dungeon.player.torch_time_left * .1f;
             float gas_percentage = dungeon.player.timeGas / dungeon.player.maxGasLength;
             if (gas_percentage >= 0.5f && player.collected_gas_mask || gas_percentage >= 1) {
                 tl_gas_flicker_timer = 0;
@@ -645,7 +645,7 @@ namespace DralaTra {
                         tl_bar_gas.color = gas_bar_color;
                     }
                     else {
-                        if (player.isAlive && dungeon.gameState == GameState.PLAY) {
+                        if (player.isAlive && dungeon.gameState == DUNGEON_STATE.NORMAL) {
                             Game1.music_player.playSound(HUD.beep);
                         }
                         tl_bar_gas.color = Color.Red;
@@ -657,7 +657,7 @@ namespace DralaTra {
 
 
 
-            for (DUNGEON_TYPE type = DUNGEON_TYPE.GAS; type <= DUNGEON_TYPE.WATER; type++) {
+            for (DUNGEON_TYPE type = DUNGEON_TYPE.GAS; type <= DUNGEON_TYPE.REGAL; type++) {
                 tl_have_item[(int)type] = player.hasTablet(type, Pickups.TABLET_PIECE.TOP);
                 tl_have_item[6 + (int)type] = player.hasTablet(type, Pickups.TABLET_PIECE.RIGHT);
                 tl_have_item[3 + (int)type] = player.hasTablet(type, Pickups.TABLET_PIECE.LEFT);
@@ -843,7 +843,7 @@ namespace DralaTra {
             tl_gold_icon.drawHud(sb, top_left);
             sb.DrawString(hud_font, tl_gold, top_left + tl_gold_position, Color.White, 0,
                 Vector2.Zero, .75f, SpriteEffects.None, 0.0f);
-            for (DUNGEON_TYPE type = DUNGEON_TYPE.GAS; type <= DUNGEON_TYPE.WATER; type++) {
+            for (DUNGEON_TYPE type = DUNGEON_TYPE.GAS; type <= DUNGEON_TYPE.REGAL; type++) {
                 reuseable_int = 0;
                 if (tl_have_item[(int)type])
                     reuseable_int++;

@@ -25,7 +25,7 @@ namespace DralaTra.BoardPieces
             this.torch = new DrawData();
             this.torch.sprite = SpriteHolder.wall_torch.copySprite();
 
-            this.board_piece_type = type_wall;
+            this.board_piece_type = type_torch;
 
             this.world_position = new Vector2((float)(position.X * 60), (float)(position.Y * 60));
 

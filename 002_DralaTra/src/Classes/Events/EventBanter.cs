@@ -30,7 +30,7 @@ namespace DralaTra.Events
         public override bool update(GameTime game_time)
         {
             this.timer += game_time.ElapsedGameTime.TotalSeconds;
-            if (this.dungeon.player.Moving || this.dungeon.gameState != GAME_STATE.NORMAL)
+            if (this.dungeon.player.Moving || this.dungeon.gameState != DUNGEON_STATE.NORMAL)
             {
                 this.timer = 0.0;
             }

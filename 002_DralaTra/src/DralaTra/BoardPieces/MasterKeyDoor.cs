@@ -51,7 +51,7 @@ namespace DralaTra.BoardPieces
             floor_on = floor;
             key_type = TABLET_PIECE.CENTER;
             this.dungeon_type = dungeon_type;
-            board_piece_type = BOARD_PIECES.TABLET_SILVER_DOOR;
+            board_piece_type = type_door_mast;
             deaths = new DrawData[3];
 
 
@@ -120,18 +120,18 @@ namespace DralaTra.BoardPieces
 
         private DIRECTION findTabletPosition(Color[] adj_color,Color wall_color)
         {
-            if (adj_color[(int)DIRECTION.UP_LEFT] == wall_color &&
-                adj_color[(int)DIRECTION.UP_RIGHT] == wall_color)
+            if (adj_color[0] == wall_color &&
+                adj_color[2] == wall_color)
             {
                 return DIRECTION.DOWN;
             }
-            if (adj_color[(int)DIRECTION.DOWN_RIGHT] == wall_color &&
-                adj_color[(int)DIRECTION.UP_RIGHT] == wall_color)
+            if (adj_color[8] == wall_color &&
+                adj_color[2] == wall_color)
             {
                 return DIRECTION.LEFT;
             }
-            if (adj_color[(int)DIRECTION.UP_LEFT] == wall_color &&
-                adj_color[(int)DIRECTION.DOWN_LEFT] == wall_color)
+            if (adj_color[0] == wall_color &&
+                adj_color[6] == wall_color)
             {
                 return DIRECTION.RIGHT;
             }

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using DralaTra.Menu;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 
@@ -53,7 +52,7 @@ namespace DralaTra.BoardPieces
         public Spot(Point position, Dungeon dungeon, int id, int floor)
             : base(true, true, 1.0f, true, position, dungeon, id, floor, 15)
         {
-            board_piece_type = BOARD_PIECE_TYPE.MONSTER;
+            board_piece_type = type_spot;
 
             world_position.X = position.X * 60;
             world_position.Y = position.Y * 60;
@@ -175,7 +174,7 @@ namespace DralaTra.BoardPieces
                 speed = 2.25f + dungeon.player.difficultyValue * 2.0f;
                 if (InKillZoneCircle(ref m, 70.0f, ref dungeon.player.position_current_vect))
                 {
-                    dungeon.player.onDeath((int)PLAYER_STATE.SPOTTED);
+                    dungeon.player.onDeath(Player.death_by_spotlight);
                 }
 
                 

@@ -47,27 +47,27 @@ namespace DralaTra
         private TRANSITION_TILE topLeft(ref Color[] adj, Color color)
         {
 
-            if (adj[(int)DIRECTION.LEFT] == color &&
-                adj[(int)DIRECTION.UP] == color &&
-                adj[(int)DIRECTION.UP_LEFT] == color)
+            if (adj[3] == color &&
+                adj[1] == color &&
+                adj[0] == color)
             {
                 return TRANSITION_TILE.SURROUNDED;
             }
-            else if (adj[(int)DIRECTION.LEFT] != color &&
-                adj[(int)DIRECTION.UP] != color)
+            else if (adj[3] != color &&
+                adj[1] != color)
             {
                 return TRANSITION_TILE.CORNER_TL_OUT;
             }
-            else if (adj[(int)DIRECTION.LEFT] == color &&
-                adj[(int)DIRECTION.UP] == color)
+            else if (adj[3] == color &&
+                adj[1] == color)
             {
                 return TRANSITION_TILE.CORNER_TL_IN;
             }
-            else if (adj[(int)DIRECTION.LEFT] != color)
+            else if (adj[3] != color)
             {
                 return TRANSITION_TILE.VERTICAL_LEFT;
             }
-            else if (adj[(int)DIRECTION.UP] != color)
+            else if (adj[1] != color)
             {
                 return TRANSITION_TILE.HORIZONTAL_UP;
             }
@@ -76,27 +76,27 @@ namespace DralaTra
         private TRANSITION_TILE topRight(ref Color[] adj, Color color)
         {
 
-            if (adj[(int)DIRECTION.UP] == color &&
-                adj[(int)DIRECTION.RIGHT] == color &&
-                adj[(int)DIRECTION.UP_RIGHT] == color)
+            if (adj[1] == color &&
+                adj[5] == color &&
+                adj[2] == color)
             {
                 return TRANSITION_TILE.SURROUNDED;
             }
-            else if (adj[(int)DIRECTION.UP] != color &&
-                adj[(int)DIRECTION.RIGHT] != color)
+            else if (adj[1] != color &&
+                adj[5] != color)
             {
                 return TRANSITION_TILE.CORNER_TR_OUT;
             }
-            else if (adj[(int)DIRECTION.UP] == color &&
-                adj[(int)DIRECTION.RIGHT] == color)
+            else if (adj[1] == color &&
+                adj[5] == color)
             {
                 return TRANSITION_TILE.CORNER_TR_IN;
             }
-            else if (adj[(int)DIRECTION.RIGHT] != color)
+            else if (adj[5] != color)
             {
                 return TRANSITION_TILE.VERTICAL_RIGHT;
             }
-            else if (adj[(int)DIRECTION.UP] != color)
+            else if (adj[1] != color)
             {
                 return TRANSITION_TILE.HORIZONTAL_UP;
             }
@@ -105,27 +105,27 @@ namespace DralaTra
         private TRANSITION_TILE botLeft(ref Color[] adj, Color color)
         {
 
-            if (adj[(int)DIRECTION.LEFT] == color &&
-                adj[(int)DIRECTION.DOWN_LEFT] == color &&
-                adj[(int)DIRECTION.DOWN] == color)
+            if (adj[3] == color &&
+                adj[6] == color &&
+                adj[7] == color)
             {
                 return TRANSITION_TILE.SURROUNDED;
             }
-            else if (adj[(int)DIRECTION.LEFT] != color &&
-                adj[(int)DIRECTION.DOWN] != color)
+            else if (adj[3] != color &&
+                adj[7] != color)
             {
                 return TRANSITION_TILE.CORNER_BL_OUT;
             }
-            else if (adj[(int)DIRECTION.LEFT] == color &&
-               adj[(int)DIRECTION.DOWN] == color)
+            else if (adj[3] == color &&
+               adj[7] == color)
             {
                 return TRANSITION_TILE.CORNER_BL_IN;
             }
-            else if (adj[(int)DIRECTION.LEFT] != color)
+            else if (adj[3] != color)
             {
                 return TRANSITION_TILE.VERTICAL_LEFT;
             }
-            else if (adj[(int)DIRECTION.DOWN] != color)
+            else if (adj[7] != color)
             {
                 return TRANSITION_TILE.HORIZONTAL_DOWN;
             }
@@ -134,27 +134,27 @@ namespace DralaTra
         private TRANSITION_TILE botRight(ref Color[] adj, Color color)
         {
 
-            if (adj[(int)DIRECTION.RIGHT] == color &&
-                adj[(int)DIRECTION.DOWN] == color &&
-                adj[(int)DIRECTION.DOWN_RIGHT] == color)
+            if (adj[5] == color &&
+                adj[7] == color &&
+                adj[8] == color)
             {
                 return TRANSITION_TILE.SURROUNDED;
             }
-            else if (adj[(int)DIRECTION.RIGHT] != color &&
-               adj[(int)DIRECTION.DOWN] != color)
+            else if (adj[5] != color &&
+               adj[7] != color)
             {
                 return TRANSITION_TILE.CORNER_BR_OUT;
             }
-            else if (adj[(int)DIRECTION.RIGHT] == color &&
-                adj[(int)DIRECTION.DOWN] == color)
+            else if (adj[5] == color &&
+                adj[7] == color)
             {
                 return TRANSITION_TILE.CORNER_BR_IN;
             }
-            else if (adj[(int)DIRECTION.RIGHT] != color)
+            else if (adj[5] != color)
             {
                 return TRANSITION_TILE.VERTICAL_RIGHT;
             }
-            else if (adj[(int)DIRECTION.DOWN] != color)
+            else if (adj[7] != color)
             {
                 return TRANSITION_TILE.HORIZONTAL_DOWN;
             }

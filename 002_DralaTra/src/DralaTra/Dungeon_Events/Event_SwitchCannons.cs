@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using DralaTra.BoardPieces;
+using DralaTra.Pickups;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 namespace DralaTra.Events

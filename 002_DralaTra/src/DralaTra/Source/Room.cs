@@ -25,6 +25,9 @@ namespace DralaTra
         private const string ur_cue_name = "RoomUnlock";
         private const string lr_cue_name = "RoomLock";
 
+        //Pixels a side of a tile
+        public const int TILE_WIDTH = 60;
+
         //Top
         public int x_min_world;
         public int y_min_world;
@@ -85,7 +88,7 @@ namespace DralaTra
         {
             int missing_tabs = 0;
 
-            for (DralaTra.Pickups.TABLET_PIECE i = DralaTra.Pickups.TABLET_PIECE.TOP; i <= DralaTra.Pickups.TABLET_PIECE.RIGHT_BOTTOM; i++)
+            for (DralaTra.Pickups.TABLET_PIECE i = DralaTra.Pickups.TABLET_PIECE.TOP; i <= DralaTra.Pickups.TABLET_PIECE.CENTER; i++)
             {
                 if (!player_ref.hasTablet(DUNGEON_TYPE.GAS, i))
                 {
@@ -325,7 +328,7 @@ namespace DralaTra
             ItemDoorSwitch ids;
             foreach (Pickup item in this.items_in_room)
             {
-                if (item.type == Pickup.ITEM_3X3_SWITCH)
+                if (item.type == Pickup.type_button_switch)
                 {
                     ids = item as ItemDoorSwitch;
                     if (!ids.isDown)
@@ -347,7 +350,7 @@ namespace DralaTra
             bool activated = true;
             foreach (BoardPiece bp in this.pieces_in_room)
             {
-                if (bp.board_piece_type == BoardPiece.BP_TORCH)
+                if (bp.board_piece_type == BoardPiece.type_torch)
                 {
                     activated = false;
                     break;
@@ -365,7 +368,7 @@ namespace DralaTra
             bool activated = true;
             foreach (BoardPiece bp in this.pieces_in_room)
             {
-                if (bp.board_piece_type == BoardPiece.BP_TORCH)
+                if (bp.board_piece_type == BoardPiece.type_torch)
                 {
                     activated = false;
                     break;

@@ -28,13 +28,13 @@ namespace DralaTra.BoardPieces {
     private Point temp_pnt = new Point();
 
     public SmallCrab(Dungeon dungeon, Point position, int id, int floor)
-      : base(false, false, .25f, false, position, dungeon, id, floor) {
+      : base(false, false, .25f, false, position, dungeon, id, floor, 0) {
       if (random == null) {
         random = new Random(142536);
       }
 
       this.speed = 2.5f;
-      this.board_piece_type = BOARD_TYPE.CRITTER;
+      this.board_piece_type = type_small_crab;
 
       for (int i = 0; i < crab_start_positions.Length; ++i) {
         crab_images[i] = new DrawData();

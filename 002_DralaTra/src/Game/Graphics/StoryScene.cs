@@ -151,7 +151,7 @@ namespace DralaTra.Menus
                             switch (pages[0].state)
                             {
                                 case BookPage.pageState.READ:
-                                    if (main_controller.A != BUTTONSTATE.UP)
+                                    if (main_controller.A != BUTTONSTATE.OPEN)
                                     {
                                         pages[0].update(game_time.ElapsedGameTime.TotalSeconds * 2);
                                     }

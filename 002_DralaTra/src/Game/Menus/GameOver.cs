@@ -39,12 +39,12 @@ namespace DralaTra.Menus
             sb = new SpriteBatch(this.game.GraphicsDevice);
             background = scene_content.Load<Texture2D>("menu/Menu_gameover");
             font = main_content.Load<SpriteFont>("menu/Selnetor FONT");
-            game_manager.ScreenType = DorlaLin.SCREEN_TYPE.FULL_SCREEN;
+            game_manager.ScreenType = DorlaLin.SCREEN_TYPE.SQUISH;
         }
 
         public override void onExit()
         {
-            game_manager.ScreenType = DorlaLin.SCREEN_TYPE.THREE_FOURTHS;
+            game_manager.ScreenType = DorlaLin.SCREEN_TYPE.LETTERBOX;
             base.onExit();
         }
 

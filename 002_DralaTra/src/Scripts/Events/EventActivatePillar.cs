@@ -69,7 +69,7 @@ namespace DralaTra.Events {
             activate_colors.Clear();
             room_ref = room;
             position_activated = position;
-            world_position_activated = Camera.WorldPosition(Point.Zero, position);
+            world_position_activated = Camera.WorldPosition(Point.Zero, position, Point.Zero, 0f);
             bp_gld.Clear();
             bp_grn.Clear();
             bp_prp.Clear();
@@ -88,20 +88,20 @@ namespace DralaTra.Events {
             foreach (int en in activate_colors) {
                 foreach (BoardPiece bp in room.pieces_in_room) {
                     switch (bp.board_piece_type) {
-                        case ((int)BP_TYPE.SPINNER_GOLD):
-                            if (en == (int)BP_TYPE.SPINNER_GOLD) {
+                        case (BoardPiece.type_spinner_gold):
+                            if (en == BoardPiece.type_spinner_gold) {
                                 MonsterSpinnerGold temp_bp = bp as MonsterSpinnerGold;
                                 bp_gld.Add(temp_bp);
                             }
                             break;
-                        case ((int)BP_TYPE.SPINNER_GREEN):
-                            if (en == (int)BP_TYPE.SPINNER_GREEN) {
+                        case (BoardPiece.type_spinner_green):
+                            if (en == BoardPiece.type_spinner_green) {
                                 MonsterSpinnerGreen temp_bp = bp as MonsterSpinnerGreen;
                                 bp_grn.Add(temp_bp);
                             }
                             break;
-                        case ((int)BP_TYPE.SPINNER_PURPLE):
-                            if (en == (int)BP_TYPE.SPINNER_PURPLE) {
+                        case (BoardPiece.type_spinner_purple):
+                            if (en == BoardPiece.type_spinner_purple) {
                                 MonsterSpinnerPurple temp_bp = bp as MonsterSpinnerPurple;
                                 bp_prp.Add(temp_bp);
                             }
@@ -138,20 +138,20 @@ namespace DralaTra.Events {
             foreach (int en in activate_colors) {
                 foreach (BoardPiece bp in room.pieces_in_room) {
                     switch (bp.board_piece_type) {
-                        case ((int)BP_TYPE.SPINNER_GOLD):
-                            if (en == (int)BP_TYPE.SPINNER_GOLD) {
+                        case (BoardPiece.type_spinner_gold):
+                            if (en == BoardPiece.type_spinner_gold) {
                                 MonsterSpinnerGold temp_bp = bp as MonsterSpinnerGold;
                                 bp_gld.Add(temp_bp);
                             }
                             break;
-                        case ((int)BP_TYPE.SPINNER_GREEN):
-                            if (en == (int)BP_TYPE.SPINNER_GREEN) {
+                        case (BoardPiece.type_spinner_green):
+                            if (en == BoardPiece.type_spinner_green) {
                                 MonsterSpinnerGreen temp_bp = bp as MonsterSpinnerGreen;
                                 bp_grn.Add(temp_bp);
                             }
                             break;
-                        case ((int)BP_TYPE.SPINNER_PURPLE):
-                            if (en == (int)BP_TYPE.SPINNER_PURPLE) {
+                        case (BoardPiece.type_spinner_purple):
+                            if (en == BoardPiece.type_spinner_purple) {
                                 MonsterSpinnerPurple temp_bp = bp as MonsterSpinnerPurple;
                                 bp_prp.Add(temp_bp);
                             }
@@ -167,7 +167,7 @@ namespace DralaTra.Events {
         public override bool update(GameTime game_time) {
             for (int e = 0; e < activate_colors.Count; e++) {
                 switch (activate_colors[e]) {
-                    case ((int)BP_TYPE.SPINNER_PURPLE):
+                    case (BoardPiece.type_spinner_purple):
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0d) {
                             if (bp_prp.Count > 0) {
@@ -184,7 +184,7 @@ namespace DralaTra.Events {
                             }
                         }
                         break;
-                    case ((int)BP_TYPE.SPINNER_GREEN):
+                    case (BoardPiece.type_spinner_green):
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0d) {
                             if (bp_grn.Count > 0) {
@@ -201,7 +201,7 @@ namespace DralaTra.Events {
                             }
                         }
                         break;
-                    case ((int)BP_TYPE.SPINNER_GOLD):
+                    case (BoardPiece.type_spinner_gold):
                         timer -= game_time.ElapsedGameTime.TotalSeconds;
                         if (timer < 0d) {
                             if (bp_gld.Count > 0) {

@@ -15,7 +15,7 @@ namespace DralaTra {
 
         public ItemCoin(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor) {
-            type = (int)PICKUP_TYPE.COIN_GOLD;
+            type = type_coin;
             item_value = 100;
             draw_pickup = new DrawData();
             draw_pickup.sprite = DralaTra.SpriteHolder.item_coin_gold.copySprite();
@@ -41,7 +41,7 @@ namespace DralaTra {
         }
 
         public override void draw(List<DrawData> layer) {
-            draw_pickup.draw_position = Camera.DrawPosition(Point.Zero, position);
+            draw_pickup.draw_position = Camera.DrawPosition(Point.Zero, position, Point.Zero, 0f);
             layer.Add(draw_pickup);
         }
     }

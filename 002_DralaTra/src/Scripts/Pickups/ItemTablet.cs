@@ -36,7 +36,7 @@ namespace DralaTra.Pickups {
         }
 
         public override void draw(List<DrawData> layer) {
-            draw_pickup.draw_position = Camera.DrawPosition(Point.Zero, position);
+            draw_pickup.draw_position = Camera.DrawPosition(Point.Zero, position, Point.Zero, 0f);
             layer.Add(draw_pickup);
         }
     }

@@ -27,7 +27,7 @@ namespace DralaTra.BoardPieces
         public Boss(Dungeon dungeon, Point position, int id, bool final_boss, int current_floor, int floor)
             : base(false, false, 1.0f, true, position, dungeon, id, floor, 0)
         {
-            this.board_piece_type = BOARD_PIECES.BOSS;
+            this.board_piece_type = type_freddy;
             this.board_piece_value = 1000000;
             this.current_floor = current_floor;
 

@@ -79,7 +79,7 @@ namespace DralaTra.BoardPieces
                 }
             }
 
-            position_current = position_start;
+            position_current = l;
 
             for (int y = position_current.Y - 1; y <= position_current.Y + 1; y++)
             {

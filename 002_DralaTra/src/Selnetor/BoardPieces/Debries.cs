@@ -33,7 +33,7 @@ namespace DralaTra.BoardPieces
 
             draw_data = draw_normal;
 
-            board_piece_type = BOARD_PIECE_TYPE.DEBRIE;
+            board_piece_type = type_debrie;
 
             emitter.Position = new Vector3(world_position,1.0f);
 

@@ -22,8 +22,8 @@ namespace DralaTra.BoardPieces
             chk_position = default(Point);
 			draw_data = new DrawData();
 			draw_data.sprite = SpriteHolder.ground_hole;
-			base.board_piece_type = (int)BOARD_PIECE_TYPE.HOLE;
-            danger_spot = new Rectangle(position.X * GameMetrics.TILESIZE - GameMetrics.TILESIZE, position.Y * GameMetrics.TILESIZE - GameMetrics.TILESIZE, GameMetrics.TILESIZE * 2, GameMetrics.TILESIZE * 2);
+			base.board_piece_type = type_hole;
+            danger_spot = new Rectangle(position.X * Room.TILE_WIDTH - Room.TILE_WIDTH, position.Y * Room.TILE_WIDTH - Room.TILE_WIDTH, Room.TILE_WIDTH * 2, Room.TILE_WIDTH * 2);
             pull_positions = new Vector2[] { 
                     new Vector2(-1, -1), new Vector2( 0, -1), new Vector2( 1, -1),
                     new Vector2(-1,  0), new Vector2( 0,  0), new Vector2( 1,  0),
@@ -52,22 +52,22 @@ namespace DralaTra.BoardPieces
                         if (dungeon.player.isDying)
                         {
                             duration_on_edge = MathHelper.Clamp(duration_on_edge + (float)game_time.ElapsedGameTime.TotalSeconds * 0.5f, 0f, 1f);
-                            dungeon.player.position_current_vect += pull_positions[temp] * duration_on_edge * GameMetrics.TILESIZE * dungeon.player.Speed * (float)game_time.ElapsedGameTime.TotalSeconds * (dungeon.player.draw_data.sprite.DurationLeft / dungeon.player.draw_data.sprite.TotalDuration);
-                            dungeon.player.position_current.X = (int)Math.Round((dungeon.player.position_current_vect.X) / GameMetrics.TILESIZE, 0);
-                            dungeon.player.position_current.Y = (int)Math.Round((dungeon.player.position_current_vect.Y) / GameMetrics.TILESIZE, 0);
+                            dungeon.player.position_current_vect += pull_positions[temp] * duration_on_edge * Room.TILE_WIDTH * dungeon.player.Speed * (float)game_time.ElapsedGameTime.TotalSeconds * (dungeon.player.draw_data.sprite.DurationLeft / dungeon.player.draw_data.sprite.TotalDuration);
+                            dungeon.player.position_current.X = (int)Math.Round((dungeon.player.position_current_vect.X) / Room.TILE_WIDTH, 0);
+                            dungeon.player.position_current.Y = (int)Math.Round((dungeon.player.position_current_vect.Y) / Room.TILE_WIDTH, 0);
                         }
                         else
                         {
                             duration_on_edge = MathHelper.Clamp(duration_on_edge + (float)game_time.ElapsedGameTime.TotalSeconds * 0.5f, 0f, 1f);
-                            dungeon.player.position_current_vect += pull_positions[temp] * duration_on_edge * GameMetrics.TILESIZE * dungeon.player.Speed * (float)game_time.ElapsedGameTime.TotalSeconds;
-                            dungeon.player.position_current.X = (int)Math.Round((dungeon.player.position_current_vect.X)/GameMetrics.TILESIZE,0);
-                            dungeon.player.position_current.Y = (int)Math.Round((dungeon.player.position_current_vect.Y) / GameMetrics.TILESIZE, 0);
+                            dungeon.player.position_current_vect += pull_positions[temp] * duration_on_edge * Room.TILE_WIDTH * dungeon.player.Speed * (float)game_time.ElapsedGameTime.TotalSeconds;
+                            dungeon.player.position_current.X = (int)Math.Round((dungeon.player.position_current_vect.X)/Room.TILE_WIDTH,0);
+                            dungeon.player.position_current.Y = (int)Math.Round((dungeon.player.position_current_vect.Y) / Room.TILE_WIDTH, 0);
                         }
 
                         if (playerInKillZone(ref danger_spot, ref dungeon.player.position_current_vect))
                         {
                             dungeon.player.moving_direction = moving_dir;
-                            dungeon.player.onDeath((int)DRAWING.BP_HOLE);
+                            dungeon.player.onDeath(Player.death_by_ground_hole);
                         }
                     }
 

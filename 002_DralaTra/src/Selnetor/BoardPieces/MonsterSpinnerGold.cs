@@ -32,7 +32,7 @@ namespace DralaTra.BoardPieces
         public MonsterSpinnerGold(Point position, Dungeon dungeon, int id, int floor, bool pillar)
             :   base(true, true, 1f, false, position, dungeon, id, floor, 20)
         {
-            base.board_piece_type = (int)BOARD_PIECE_TYPE.MON_SPINNER_GOLD;
+            base.board_piece_type = type_spinner_gold;
             speed = 1f;
 			ran = new Random();
 
@@ -51,10 +51,10 @@ namespace DralaTra.BoardPieces
             draw_data = draw_normal;
 
 
-            kill_zone_box.Width = GameMetrics.TILESIZE + 20;
-            kill_zone_box.Height = GameMetrics.TILESIZE + 20;
-            kill_zone_origin.X = -GameMetrics.TILESIZE / 2 - 10;
-            kill_zone_origin.Y = -GameMetrics.TILESIZE / 2 - 10;
+            kill_zone_box.Width = Room.TILE_WIDTH + 20;
+            kill_zone_box.Height = Room.TILE_WIDTH + 20;
+            kill_zone_origin.X = -Room.TILE_WIDTH / 2 - 10;
+            kill_zone_origin.Y = -Room.TILE_WIDTH / 2 - 10;
 
 
             start_in_pillar = pillar;
@@ -75,7 +75,7 @@ namespace DralaTra.BoardPieces
 		public bool playerOnTop()
 		{
 			setKillBox();
-			return BoardPiece.InKillZoneSquare(ref kill_zone_box, ref dungeon.player.position_current_vect);
+			return InKillZoneSquare(ref kill_zone_box, ref dungeon.player.position_current_vect);
 		}
 
         #region update

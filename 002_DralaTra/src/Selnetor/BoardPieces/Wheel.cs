@@ -48,7 +48,7 @@ namespace DralaTra.BoardPieces
 
         public void activate(Point position)
         {
-            bp_state = BoardPiece.BP_STATE.ALIVE;
+            bp_state = BP_STATE.ALIVE;
             position_current = position;
             active_wheel = true;
 			speed = 1.75f + (dungeon.player.difficultyValue);
@@ -116,9 +116,9 @@ namespace DralaTra.BoardPieces
 
                 Camera.current_room.tremor_value += 5d;
 
-                if (BoardPiece.InKillZoneCircle(ref world_position, 45f, ref dungeon.player.position_current_vect))
+                if (InKillZoneCircle(ref world_position, 45f, ref dungeon.player.position_current_vect))
                 {
-                    dungeon.player.onDeath((int)DRAWING.BP_WHEEL);
+                    dungeon.player.onDeath(Player.death_by_stone_roller);
                 }
                 else
                 {

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using System.Collections.Generic;
-using DorlaLin.Audio;
 using DralaTra.BoardPieces;
 using DralaTra.Pickups;
 
@@ -55,11 +54,11 @@ namespace DralaTra.Events
 			played_audio = false;
 			foreach (BoardPiece piece in room.pieces_in_room)
 			{
-				if (piece.board_piece_type == (int)BOARD_PIECE_TYPE.BOSS_BLUE_FLAME)
+				if (piece.board_piece_type == BoardPiece.type_boss_blue_flame)
 				{
 					boss = (BossBlueFlame)piece;
 				}
-				else if (piece.board_piece_type == (int)BOARD_PIECE_TYPE.TORCH)
+				else if (piece.board_piece_type == BoardPiece.type_torch)
 				{
 					torches.Add((Torch)piece);
 				}

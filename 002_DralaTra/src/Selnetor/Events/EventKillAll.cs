@@ -36,9 +36,9 @@ namespace DralaTra.Events
             {
                 switch (bp_new.board_piece_type)
                 {
-                    case BoardPiece.BOARD_PIECES.BEETLE:
-                    case BoardPiece.BOARD_PIECES.CRAB_SMALL:
-                    case BoardPiece.BOARD_PIECES.CRAB_LARGE:
+                    case BoardPiece.type_scorpion:
+                    case BoardPiece.type_small_crab:
+                    case BoardPiece.type_large_crab:
                         bp.Add(bp_new);
                         break;
                     default:

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework.Storage;
 
 namespace DralaTra.Menus
 {
@@ -67,12 +66,12 @@ namespace DralaTra.Menus
 					this.timer -= 5.0;
 				}
 
-				if (controller.A == BUTTONSTATE.DOWN && controller.GamerPrivileges.AllowPurchaseContent)
+				if (controller.A == BUTTONSTATE.PRESSED && controller.GamerPrivileges.AllowPurchaseContent)
 				{
 					this.purchased_screen = true;
 					Guide.ShowMarketplace(controller.ControllerIndex);
 				}
-				else if (controller.B == BUTTONSTATE.DOWN)
+				else if (controller.B == BUTTONSTATE.PRESSED)
 				{
 					this.game_manager.exitScene();
 				}

@@ -59,7 +59,7 @@ namespace DralaTra.Menus
 			{
 				this.font = this.main_content.Load<SpriteFont>("menu/Selnetor FONT");
 
-				this.title = new Sprite(this.scene_content.Load<Texture2D>("menu/Menu_StartImage"), 1, 1.0f, new Rectangle[0], new Vector2[0], false, 0.0f);
+				this.title = new Sprite(this.scene_content.Load<Texture2D>("menu/Menu_StartImage"), 1, 1.0f, new Rectangle[0], new Vector2[0], false, 0.0f, 1f, 0, Color.White, "");
 				this.title.setFrames(new Rectangle[]
 				{
 					new Rectangle(0, 0, this.title.texture_sheet.Width, this.title.texture_sheet.Height)
@@ -69,7 +69,7 @@ namespace DralaTra.Menus
 				title.position.X -= 25f;
 
 				var menu_paper = this.main_content.Load<Texture2D>("menu/HUD_paper");
-				this.menu_paper =new Sprite(menu_paper,1,1f,new Rectangle[1]{menu_paper.Bounds},new Vector2[1]{new Vector2(600f,432f)},false,0f);
+				this.menu_paper =new Sprite(menu_paper,1,1f,new Rectangle[1]{menu_paper.Bounds},new Vector2[1]{new Vector2(600f,432f)},false,0f,1f,0,Color.White,"");
 
 				this.ps_position = new Vector2();
 				this.ps_position = ScreenManager.ScreenCenter;
@@ -111,7 +111,7 @@ namespace DralaTra.Menus
 			{
 				if (ControlManagerXbox.controllers[(int)p] != null)
 				{
-					if (ControlManagerXbox.controllers[(int)p].Start == BUTTONSTATE.DOWN)
+					if (ControlManagerXbox.controllers[(int)p].Start == BUTTONSTATE.PRESSED)
 					{
 						ControlManagerXbox.setMainController = p;
                         MainGame.PLAYER_SIGNGED_OUT = false;

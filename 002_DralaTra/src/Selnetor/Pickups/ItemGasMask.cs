@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
-using DorlaLin.Audio;
-using DorlaLin.Graphics.Utilities;
 
 namespace DralaTra.Pickups
 {

@@ -17,7 +17,7 @@ namespace DralaTra.Pickups
         public ItemSwitchRed(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor)
         {
-            this.type = ITEMS.BLUE_SWITCH;
+            this.type = type_switch_red;
             this.item_value = 0;
             draw_pickup = new DrawData();
             draw_pickup.sprite = SpriteHolder.ItemSwitchRed(dungeon.floors[floor].switch_blue_down);

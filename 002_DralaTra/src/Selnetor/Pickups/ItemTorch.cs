@@ -16,7 +16,7 @@ namespace DralaTra.Pickups
         public ItemTorch(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor)
         {
-            this.type = ITEMS.TORCH_ITEM;
+            this.type = type_torch;
             this.item_value = 250;
             draw_pickup = new DrawData();
             draw_pickup.sprite = SpriteHolder.item_torch;

@@ -34,7 +34,7 @@ namespace DralaTra.BoardPieces
                    20)
         {
             
-            board_piece_type = BoardPieceTypes.BP_CANNON;
+            board_piece_type = type_cannon;
 
             world_position.X = position.X * 60;
             world_position.Y = position.Y * 60;

@@ -56,7 +56,7 @@ namespace DralaTra.BoardPieces
             if (random == null)
                 random = new Random();
 
-            board_piece_type = BoardPieceTypes.BP_SCORPION;
+            board_piece_type = type_scorpion;
 
             moving_direction = (DIRECTION)random.Next(0, 4);
 
@@ -110,7 +110,7 @@ namespace DralaTra.BoardPieces
                         cs_charging.sprite = SpriteHolder.monScorpionCharging(moving_direction).copySprite();
                         ms_moving.sprite = SpriteHolder.monScorpionMoving(moving_direction).copySprite();
                         ms_closed.sprite = SpriteHolder.monScorpionClose(moving_direction).copySprite();
-                        ms_moving.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                        ms_moving.sprite.startSprite(0);
 
                         if (checkWalls(moving_direction) == true)
                         {
@@ -147,7 +147,7 @@ namespace DralaTra.BoardPieces
                     {
                         base.speed = 0.0f;
 
-                        cs_charging.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                        cs_charging.sprite.startSprite(0);
                         state = SCORPION_STATE.CHARGE;
 
                         if(checkWalls(moving_direction) == true)
@@ -296,7 +296,7 @@ namespace DralaTra.BoardPieces
 
                     Camera.current_room.tremor_value = Camera.current_room.tremor_value + 25;
 
-                    cs_opening.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                    cs_opening.sprite.startSprite(0);
                 }
                 Camera.current_room.tremor_value = Camera.current_room.tremor_value + base.speed;
             }
@@ -369,7 +369,7 @@ namespace DralaTra.BoardPieces
 
                 if (k == false)
                 {
-                    cs_closing.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                    cs_closing.sprite.startSprite(0);
                     state = SCORPION_STATE.STOP_CHARGING;
                 }
             }
@@ -427,12 +427,12 @@ namespace DralaTra.BoardPieces
 
             if (isFrozen == false)
             {
-                draw_death.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                draw_death.sprite.startSprite(0);
                 draw_data = draw_death;
             }
             else
             {
-                draw_frozen_death.sprite.startSprite(SpriteOptions.FIRST_FRAME);
+                draw_frozen_death.sprite.startSprite(0);
                 draw_data = draw_frozen_death;
             }
             

@@ -161,7 +161,7 @@ namespace DralaTra.BoardPieces.Boss_Spot
 
         public override void onDeath(int death_type)
         {
-            if (boss_ref.current_state == BossSpotlight.BOSS_STATE2.CHASE && turn_spot_off && this.isAlive)
+            if (boss_ref.current_state == BossSpotlight.BOSS_STATE2.COVER_PATTERN && turn_spot_off && this.isAlive)
             {
                 dungeon.floors[floor].walls[position_current.X, position_current.Y] = false;
                 boss_ref.damageTower();

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DralaTra.Pickups;
-using DralaTra.HUD_Elements;
 
 namespace DralaTra
 {
@@ -41,7 +40,7 @@ namespace DralaTra
         /// <summary>
         /// The unit (NPC, Enemy, etc.) we will be offering to sell the player.
         /// </summary>
-        public BoardPieces.BoardPiece unit_ref;
+        public BoardPiece unit_ref;
         #endregion
         #region Pickup to Sell Variables
         /// <summary>
@@ -49,7 +48,7 @@ namespace DralaTra
         /// </summary>
         public Pickup item_ref;
         #endregion
-		public ShopNote(DrawFont header, DrawFont subtitle, DrawFont body,bool has_buy, bool has_exit, BoardPieces.BoardPiece unit_ref, Pickup item_ref) : base((int)BASE_NOTE_ID_VALUES.SHOP_NOTE) {
+		public ShopNote(DrawFont header, DrawFont subtitle, DrawFont body,bool has_buy, bool has_exit, BoardPiece unit_ref, Pickup item_ref) : base((int)BASE_NOTE_ID_VALUES.SHOP_NOTE) {
             this.unit_ref = unit_ref;
             this.item_ref = item_ref;
 
@@ -85,8 +84,8 @@ namespace DralaTra
 			but_exit_txt_position = but_exit_position;
 			but_exit_position.X += 45;
 
-			ShopNote.but_a = HUD_Elements.HUD.action_button_a.copySprite();
-			ShopNote.but_b = HUD_Elements.HUD.button_b.copySprite();
+			ShopNote.but_a = HUD.action_button_a.copySprite();
+			ShopNote.but_b = HUD.button_b.copySprite();
 			
 			but_a.color = Color.White;
 			but_b.color = Color.White;

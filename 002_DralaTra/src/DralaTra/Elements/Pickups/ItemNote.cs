@@ -10,7 +10,7 @@ namespace DralaTra.Pickups
 	{
 		public ItemRareCoin(Dungeon dungeon, Point position, int id, int floor) : base (dungeon, position, id, floor)
 		{
-			this.type = PICKUP.RARE_COIN;
+			this.type = type_rare_coin;
 			this.item_value = 200;
 			
 			this.draw_pickup = new DrawData();
@@ -34,7 +34,7 @@ namespace DralaTra.Pickups
 				
 				player.total_collected_rare_coin++;
 			
-				dungeon.floors[this.j].has_rare_coin = false;
+				dungeon.floors[this.floor].has_rare_coin = false;
 			
 				player.addGold(this.item_value);
 				return true;
@@ -43,7 +43,7 @@ namespace DralaTra.Pickups
 		}
 		
 		public override void resetPickup(bool gameover) {
-			if (dungeon.floors[this.j].has_rare_coin) {
+			if (dungeon.floors[this.floor].has_rare_coin) {
 				base.resetPickup(gameover);
 			}
 		}
@@ -61,9 +61,9 @@ namespace DralaTra.Pickups
 
 		public ItemNote(Dungeon dungeon, Point position, int id, int floor) : base (dungeon, position, id, floor)
 		{
-			this.type = PICKUP.NOTE;
+			this.type = type_note;
 			this.item_value = 0;
-			this.j = floor;
+			this.floor = floor;
 			this.draw_pickup = new DrawData();
 			this.draw_pickup.sprite = DralaTra.SpriteHolder.item_note;
 		}
@@ -76,7 +76,7 @@ namespace DralaTra.Pickups
 				if (this.player_ontop) {
 					return false;
 				}
-				dungeon.setNote = this.dungeon.findNote(this.position, this.j);
+				dungeon.setNote = this.dungeon.findNote(this.position, this.floor);
 				this.player_ontop = true;
 			} else {
 				this.player_ontop = false;

@@ -12,11 +12,11 @@ namespace DralaTra
         {
             get
             {
-                if (item_types[0] == (int)PickUps.BONUS_MANA && dungeon.player.collected_bonus_mana)
+                if (item_types[0] == Pickup.type_extra_mana && dungeon.player.collected_bonus_mana)
                 {
                     item_values[0] = -1;
                 }
-                else if (item_types[0] == (int)PickUps.DYNAMITE_LARGE && dungeon.player.collected_dynomite_large)
+                else if (item_types[0] == Pickup.type_dynomite_large && dungeon.player.collected_dynomite_large)
                 {
                     item_values[0] = -1;
                 }

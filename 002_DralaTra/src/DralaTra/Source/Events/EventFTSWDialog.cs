@@ -42,7 +42,7 @@ namespace DralaTra.Events
 			unlock = true;
 			foreach (Pickup item in room_ref.items_in_room)
 			{
-				if (item.type == (int)PickUps.DOOR_SWITCH)
+				if (item.type == Pickup.type_button_switch)
 				{
 					ItemDoorSwitch door_switch = item as ItemDoorSwitch;
 					if (door_switch.isDown == false)

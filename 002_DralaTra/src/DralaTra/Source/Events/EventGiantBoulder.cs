@@ -167,7 +167,7 @@ namespace DralaTra.Events
 
                     foreach (Pickup item in room_ref.items_in_room)
                     {
-                        if (item.type == Pickup.ITEM_3X3_SWITCH)
+                        if (item.type == Pickup.type_button_switch)
                         {
                             ItemDoorSwitch ids = item as ItemDoorSwitch;
 

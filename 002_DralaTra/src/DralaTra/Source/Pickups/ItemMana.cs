@@ -10,7 +10,7 @@ namespace DralaTra.Pickups
         public ItemMana(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor)
         {
-            type = (int)PickUps.ITEM_MANA;
+            type = type_mana;
             draw_pickup = new DrawData();
             draw_pickup.sprite = SpriteHolder.item_mana.copySprite();
             draw_pickup.sprite.startSprite(0);

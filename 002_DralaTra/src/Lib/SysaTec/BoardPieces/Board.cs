@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework.Design;
 using System;
 using System.ComponentModel.Design;
 

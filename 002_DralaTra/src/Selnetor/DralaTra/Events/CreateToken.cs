@@ -70,7 +70,7 @@ namespace DralaTra.Events
 
 
             pixel = new DrawData();
-            pixel.sprite = new Sprite(Game1.pixel, 0, 1f, new Rectangle[] { ScreenManager.Screen }, new Vector2[] { ScreenManager.ScreenCenter });
+            pixel.sprite = new Sprite(Game1.pixel, 0, 1f, new Rectangle[] { ScreenManager.Screen }, new Vector2[] { ScreenManager.ScreenCenter }, false, 0, 1, 0, Color.White, "");
 
 
             CameraFollowData[] plan = new CameraFollowData[]
@@ -178,7 +178,7 @@ namespace DralaTra.Events
             if (dust_timer > dust_max_timer)
             {
                 dust_timer -= dust_max_timer;
-                dungeon.particle_engine.addDustParticle(cur_pos, LORVOZAMathHelper.directionByAngle(random.Next(0, 360), true) * random.Next(30, 45));
+                dungeon.particle_engine.addDustParticle(cur_pos, LORVOZAMathHelper.directionByAngle(random.Next(0, 360), true) * random.Next(30, 45), false);
             }
 
             if (spinners.Count > 0)

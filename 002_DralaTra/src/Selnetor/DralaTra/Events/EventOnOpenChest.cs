@@ -47,11 +47,11 @@ namespace DralaTra.Events
             switch (chest.item_type)
             {
                 case 105:
-                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.NORMAL)                    
+                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.GAS)                    
                         event_handler.chainActivate(game_time, new Microsoft.Xna.Framework.Point(), new Microsoft.Xna.Framework.Color(0, 28, 0), room_ref);
                     break;
                 case 106://blue
-                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.NORMAL) {
+                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.GAS) {
                         Floor reset = dungeon.getCurrentFloor();
                         reset.switch_blue_down = true;
                         dungeon.player.reload_switch_dir = true;
@@ -59,12 +59,12 @@ namespace DralaTra.Events
                     break;
 
                 case 107:
-                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.NORMAL)                    
+                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.GAS)                    
                         event_handler.chainActivate(game_time, new Microsoft.Xna.Framework.Point(), new Microsoft.Xna.Framework.Color(0, 17, 0), room_ref);
                     break;
 
                 case 108:
-                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.NORMAL)
+                    if (dungeon.floorType(room_ref.floor_ref.floor_level) == DUNGEON_TYPE.GAS)
                     {
                         event_handler.chainActivate(game_time, new Microsoft.Xna.Framework.Point(), new Microsoft.Xna.Framework.Color(0, 36, 0), room_ref);
 
@@ -88,7 +88,7 @@ namespace DralaTra.Events
             current_chest_state.Clear();
             current_chest.Clear();
 
-            foreach(Pickups.Pickup item in entering_room.items_in_room)
+            foreach(Pickup item in entering_room.items_in_room)
             {
                 if (item.type == 116)
                 {

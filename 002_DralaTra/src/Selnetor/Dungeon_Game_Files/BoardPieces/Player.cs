@@ -10,12 +10,6 @@ using DralaTra.Pickups;
 #endregion Using Statements
 namespace DralaTra.BoardPieces
 {
-    enum BP_STATE
-    {
-        ALIVE,
-        DYING,
-        DEAD
-    }
     public class Player
     {
         //Constants
@@ -141,7 +135,7 @@ namespace DralaTra.BoardPieces
         
         #region Dangerous Floor
         public bool on_danger_zone = false;
-        public DIRECTION on_danger_zone_direction = DIRECTION.NORTH;
+        public DIRECTION on_danger_zone_direction = DIRECTION.UP;
         #endregion
         #region Controller Manager
         public DorlaLin.ControlManager.Controller controller;
@@ -717,7 +711,7 @@ namespace DralaTra.BoardPieces
         {
             #region Always Update
 
-            torch_time_left = MathHelper.Clamp((float)(torch_time_left - game_time.ElapsedGameTime.TotalSeconds), 0, torch_length);
+            torch_time_left = MathHelper.Clamp((float)(torch_time_left - game_time.ElapsedGameTime.TotalSeconds), 0, (float)torch_length);
 
             speed = 2.75f + speedBoost();
             if (on_oil)
@@ -1591,8 +1585,8 @@ namespace DralaTra.BoardPieces
             if(on_oil && moving)
                 return;
 
-			if (controller.DpadDown == DorlaLin.ControlManager.BUTTONSTATE.HOLD || controller.DpadUp == DorlaLin.ControlManager.BUTTONSTATE.HOLD ||
-                controller.DpadLeft == DorlaLin.ControlManager.BUTTONSTATE.HOLD || controller.DpadRight == DorlaLin.ControlManager.BUTTONSTATE.HOLD)
+			if (controller.DpadDown == DorlaLin.ControlManager.BUTTONSTATE.HELD || controller.DpadUp == DorlaLin.ControlManager.BUTTONSTATE.HELD ||
+                controller.DpadLeft == DorlaLin.ControlManager.BUTTONSTATE.HELD || controller.DpadRight == DorlaLin.ControlManager.BUTTONSTATE.HELD)
             {
                 tried_to_move_cur = true;
 

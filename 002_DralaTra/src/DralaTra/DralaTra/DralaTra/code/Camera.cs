@@ -5,17 +5,12 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 using DorlaLin;
 using DorlaLin.Graphics;
-using DorlaLin.Utils;
-using DorlaLin.Screens;
 
 using DralaTra.Traps;
-using DralaTra.Tools;
 using DralaTra.BoardPieces;
-using DralaTra.Fx_Stuff;
 
 namespace DralaTra{
     /// <summary>

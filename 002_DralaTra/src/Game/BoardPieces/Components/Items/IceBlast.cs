@@ -15,7 +15,7 @@ namespace DralaTra.Player_Objects
         private DrawData frost;
 
         public IceBlast(Dungeon dunegon, Point position, Vector2 world_position, int floor)
-            : base(dunegon, floor, position, world_position, DIR_STATIC)
+            : base(dunegon, floor, position, world_position, type_ice_ring)
         {
           
             explosion = new DrawData();

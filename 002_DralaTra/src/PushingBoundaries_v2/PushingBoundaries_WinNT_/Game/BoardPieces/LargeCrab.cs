@@ -26,7 +26,7 @@ namespace DralaTra.BoardPieces
         public LargeCrab(Dungeon dungeon, Point position, int id, int floor)
             : base(true, true, 1.25f, false, position, dungeon, id, floor,15)
         {
-            this.board_piece_type = BoardPiece.L_CRAB;
+            this.board_piece_type = BoardPiece.type_large_crab;
             this.speed = 1.25f;
 
             world_position = new Vector2();
@@ -49,21 +49,21 @@ namespace DralaTra.BoardPieces
         {
             world_position = Camera.WorldPosition(this.position_prev, this.position_current, this.position_next, this.position_lerp);
 
-            if (activated == true)
+            if (k == true)
                 Camera.current_room.tremor_value += 5;
 
             //Kill the play if close enough
             if (InKillZoneCircle(ref world_position, 45, ref dungeon.player.position_current_vect))
             {
-                dungeon.player.onDeath(DeathWriter.D_CRAB);
+                dungeon.player.onDeath(Player.death_by_large_crab);
             }
 
             if (InKillZoneCircle(ref world_position, see_selnetor_radius, ref dungeon.player.position_current_vect))
             {
-                if (activated == false)
+                if (k == false)
                     move(game_time);
 
-                if (activated == true)
+                if (k == true)
                 {
                     foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
                     if (foot_step_timer < 0)
@@ -198,7 +198,7 @@ namespace DralaTra.BoardPieces
             if (draw_normal.sprite != null)
                 draw_normal.sprite.startSprite();
 
-            activated = false;
+            k = false;
 
             base.onRoomEnter(room);
 
@@ -289,7 +289,7 @@ namespace DralaTra.BoardPieces
 
         public override void draw(List<DrawData> layer, GameTime game_time)
         {
-            if (activated == true)
+            if (k == true)
                 draw_data.sprite.update(game_time);
 
             //find layering thing and draw

@@ -32,7 +32,7 @@ namespace DralaTra.Pickups
         {
             this.floor = floor;
 
-            type = Pickup.P_CHECK_POINT;
+            type = Pickup.type_check_point;
             item_value = 0;
             ontop = false;
 

@@ -16,7 +16,7 @@ namespace DralaTra.Pickups
         public ItemChest(Dungeon dungeon, Point position, int id, int floor)
             : base(dungeon, position, id, floor)
         {
-            type = Pickup.P_CHEST;
+            type = Pickup.type_chest;
             item_value = 0;
 
             draw_pickup = new DrawData();

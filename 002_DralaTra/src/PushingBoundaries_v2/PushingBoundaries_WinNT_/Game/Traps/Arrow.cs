@@ -31,7 +31,7 @@ namespace DralaTra.Traps
             shooting_arrows.sprite = SpriteHolder.monster_spot_light_bottom;
 
             growth = new DrawData();
-            growth.sprite = SpriteHolder.TrapEffectBasic(DeathWriter.T_BLOOD).copySprite();
+            growth.sprite = SpriteHolder.TrapEffectBasic(4).copySprite();
             growth.sprite.Scale = 0;
 
             arrows = new DrawData();
@@ -66,7 +66,7 @@ namespace DralaTra.Traps
 
             if (deadly && dungeon.player.position_current == this.position)
             {
-                dungeon.player.onDeath(DeathWriter.D_TRAP);
+                dungeon.player.onDeath(BoardPieces.Player.death_by_trap_arrow_room);
                 has_ben_hit = true;
             }
 

@@ -32,7 +32,7 @@ namespace DralaTra.BoardPieces
             torch.sprite.color = new Color(0f, 0.5f,0.5f,0.5f);
             torch.sprite.Scale = 1.25f;
 
-            board_piece_type = BOARD_PIECE_TYPE.MANA_TOWER;
+            board_piece_type = type_mana_tower;
 
             time_passed_near = 0;
 

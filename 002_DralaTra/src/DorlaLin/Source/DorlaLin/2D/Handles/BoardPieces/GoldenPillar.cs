@@ -76,7 +76,7 @@ namespace DralaTra.BoardPieces
             if (evnts.checkEventCompleted(new Color(BASE_KILL_ALL_EVENT + gold_pillar, 0, 0)))
             {
                 evnts.chainActivate(BoardPiece.frozen_time, dungeon.player.position_current, new Color(0, BASE_KILL_ALL_EVENT + gold_pillar, 0), dungeon.floors[floor].current_room);
-                onDeath(DEATH.EXPLODE);
+                onDeath(0);
             }
         }
 

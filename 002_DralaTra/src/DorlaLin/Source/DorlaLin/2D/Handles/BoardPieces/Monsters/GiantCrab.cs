@@ -27,6 +27,8 @@ namespace DralaTra.BoardPieces
 
         private Vector2 target;
 
+        private Vector2 direction_vector;
+
         private Vector2 start_pos;
 
         private double timer_wait = 2;
@@ -56,14 +58,14 @@ namespace DralaTra.BoardPieces
             this.start_pos = new Vector2(position.X * 60, position.Y * 60);
             this.world_position = this.start_pos;
 
-            this.board_piece_type = BP_TYPE.BP_MONSTER;
+            this.board_piece_type = type_giant_crab;
             this.bounding_box = new Rectangle(153, 150, 22, 22);
             crabs = new List<BoardPiece>(8);
         }
 
         public override void update(GameTime game_time)
         {
-            walking = false;
+            k = false;
             if (state != STATE2.BABY)
             {
                 foreach (BoardPiece piece in crabs)
@@ -135,7 +137,7 @@ namespace DralaTra.BoardPieces
                     }
                     break;
             }
-            if (walking)
+            if (k)
             {
                 this.foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
                 if (this.foot_step_timer < 0.0)
@@ -147,7 +149,7 @@ namespace DralaTra.BoardPieces
             }
             if (InKillZoneCircle(ref this.world_position, 80, ref this.dungeon.player.position_current_vect))
             {
-                this.dungeon.player.onDeath(DEATH.MONSTER_3);
+                this.dungeon.player.onDeath(Player.death_by_large_crab);
             }
         }
 
@@ -158,7 +160,7 @@ namespace DralaTra.BoardPieces
             {
                 return;
             }
-            this.walking = true;
+            this.k = true;
             this.direction_vector.Normalize();
             this.world_position += this.direction_vector * this.speed * (float)game_time.ElapsedGameTime.TotalSeconds * 60;
         }
@@ -170,7 +172,7 @@ namespace DralaTra.BoardPieces
             this.draw_data.sprite.startSprite();
             foreach (BoardPiece piece in room.pieces_in_room)
             {
-                if (piece.board_piece_type == BP_TYPE.BP_CRAB)
+                if (piece.board_piece_type == type_crab_hole)
                 {
                     crabs.Add(piece);
                 }
