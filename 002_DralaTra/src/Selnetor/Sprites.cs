@@ -561,13 +561,15 @@ namespace DralaTra
                 selnetor_slide[(int)DIRECTION_8.D_R] = sprite_selnetor_s_down_right;
                 selnetor_slide[(int)DIRECTION_8.DOWN] = sprite_selnetor_s_down;
                 selnetor_slide[(int)DIRECTION_8.D_L] = sprite_selnetor_s_down_left;
-                selnetor_slide[(int)DIRECTION.DOWN] = sprite_selnetor_s_left;
-                selnetor_slide[(int)DIRECTION.LEFT] = sprite_selnetor_s_up_left;
+                selnetor_slide[(int)DIRECTION_8.LEFT] = sprite_selnetor_s_left;
+                selnetor_slide[(int)DIRECTION_8.U_L] = sprite_selnetor_s_up_left;
 
                 death_normal[(int)DIRECTION.UP] = sprite_selnetor_death_up;
                 death_normal[(int)DIRECTION.RIGHT] = sprite_selnetor_death_right;
                 death_normal[(int)DIRECTION.DOWN] = sprite_selnetor_death_din;
                 death_normal[(int)DIRECTION.LEFT] = sprite_selnetor_death_left;
+                death_trap_arrow = death_normal;
+                death_trap_block = death_normal;
 
                 death_fire[(int)DIRECTION.UP] = sprite_selnetor_death_burn_up;
                 death_fire[(int)DIRECTION.RIGHT] = sprite_selnetor_death_burn_right;
@@ -1299,6 +1301,8 @@ namespace DralaTra
                     pitfall_crack[i] = new Sprite(texture_pitfalls, 1, 1, new Rectangle[] { source_rect }, new Vector2[] { }, false, 0, 1, 0, Color.White, "31");
                     pitfall_crack[i].setOriginCenter();
                 }
+                trap_effect[TrapSpot.trap_arrow] = pitfall_crack[pitfall_crack.Length - 1];
+                trap_effect[TrapSpot.trap_rock] = pitfall_crack[0];
 
 
                 pitfall_breaking = new Sprite(texture_pitfalls, 13, 1f / 30, new Rectangle[] { }, new Vector2[] { }, false, 0, 1, 0, Color.White, "3123");

@@ -143,8 +143,8 @@ namespace DralaTra.Pickups
                 case Pickup.type_fireball: dungeon.player.collected_fireball = true;break;
                 case Pickup.type_pendant: dungeon.player.collected_pendant = true;break;
                 case Pickup.type_time_glove:dungeon.player.collected_time_glove = true;break;
-                case Pickup.type_dynamite_item: dungeon.player.addDynamite(3); break;
-                case Pickup.type_ice_ring: dungeon.player.collected_ice_ring = true; break;
+                case Pickup.type_dynamite_item: dungeon.player.collected_dynamite = true; dungeon.player.addDynamite(3); break;
+                case Pickup.type_ice_ring: dungeon.player.collected_ice_ring = true; dungeon.player.has_mana_powers = true; break;
             }
         }
 
