@@ -81,7 +81,7 @@ namespace DralaTra
 
         private RenderTarget2D light_target;
         //multiplies the scene by the light drawn into light_target
-        private static BlendState blend_light = new BlendState()
+        private BlendState blend_light = new BlendState()
         {
             ColorSourceBlend = Blend.Zero,
             ColorDestinationBlend = Blend.SourceColor,
