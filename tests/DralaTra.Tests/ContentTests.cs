@@ -50,7 +50,6 @@ namespace DralaTra.Tests
 
             Assert.True(save.new_game);
             Assert.Equal(new int[] { 35, 33, 22 }, rooms);
-            Assert.Equal("", game.load_log.ToString());
             // player.txt: 10 lives, no gold, floor 0 at (42, 32), in room 0
             Assert.Equal(10, save.dungeon.player.lives_left);
             Assert.Equal(0, save.dungeon.player.Gold);
@@ -58,6 +57,8 @@ namespace DralaTra.Tests
             Assert.Equal(new Point(42, 32), save.dungeon.player.position_current);
             Assert.Equal(0, save.dungeon.getCurrentFloor().cur_room);
             Assert.Equal(0, game.update_result);
+            // no cell of the floors failed to load (Floor.loadFloor prints those it cannot read)
+            Assert.Equal("", game.load_log.ToString());
         }
 
         [Fact]

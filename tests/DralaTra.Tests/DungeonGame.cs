@@ -16,11 +16,13 @@ namespace DralaTra.Tests
     /// <summary>
     /// One floor of a small level made in a test: each layer is rows of characters as in Content/dung/*.lvl,
     /// '.' white (empty), '0'-'9' then 'a'-'s' the Floor.key colours 0..28; in the room layer a digit d is room d.
-    /// A layer left null is all white, the room layer all room 0.
+    /// A layer left null is all white, the room layer all room 0. The legend gives other characters their colour
+    /// (as "= C R G B" does in a .lvl file).
     /// </summary>
     public class Level
     {
         public string[] ground, room, item, monster, trap, gas, condition;
+        public Dictionary<char, Color> legend = new Dictionary<char, Color>();
 
         /// <summary>
         /// A walled 9 x 7 room.
@@ -215,7 +217,7 @@ namespace DralaTra.Tests
             if (levels != null)
             {
                 Func<Func<Level, string[]>, bool, Texture2D[]> layer = (rows, rooms) =>
-                    Array.ConvertAll(levels, level => texture(rows(level) ?? fill(level.ground, rooms ? '0' : '.'), rooms));
+                    Array.ConvertAll(levels, level => texture(rows(level) ?? fill(level.ground, rooms ? '0' : '.'), rooms, level.legend));
                 layers = new Texture2D[][] { layer(l => l.ground, false), layer(l => l.trap, false), layer(l => null, false), layer(l => null, false),
                     layer(l => l.item, false), layer(l => l.monster, false), layer(l => l.gas, false), layer(l => l.room, true), layer(l => l.condition, false) };
             }
@@ -247,7 +249,7 @@ namespace DralaTra.Tests
             }
         }
 
-        private Texture2D texture(string[] rows, bool rooms)
+        private Texture2D texture(string[] rows, bool rooms, Dictionary<char, Color> legend)
         {
             Texture2D texture = new Texture2D(GraphicsDevice, rows[0].Length, rows.Length);
             Color[] pixels = new Color[rows[0].Length * rows.Length];
@@ -258,6 +260,8 @@ namespace DralaTra.Tests
                     char c = rows[y][x];
                     if (c == '.')
                         pixels[x + y * rows[0].Length] = Color.White;
+                    else if (legend.ContainsKey(c))
+                        pixels[x + y * rows[0].Length] = legend[c];
                     else if (rooms)
                         pixels[x + y * rows[0].Length] = new Color(c - '0', 0, 0);
                     else

@@ -165,6 +165,41 @@ namespace DralaTra.Tests
         }
 
         [Fact]
+        public void aDialogueTriggerHoldsThePlayerForItsDialogueOnceAndTheSaveKeepsIt()
+        {
+            // the condition layer's (0,5,0) at (4,3) starts dialogue event 5 (D5: two subtitles, the last held 2.5 s; it pauses play)
+            Level trigger = Level.plain();
+            trigger.condition = new string[] { ".........", ".........", ".........", "....E....", ".........", ".........", "........." };
+            trigger.legend['E'] = new Color(0, 5, 0);
+            DungeonGame game = new DungeonGame();
+            int frames = 0;
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(2, 3, 0), new Level[] { trigger, Level.plain(), Level.plain() });
+                VirtualPad.setButton("RIGHT", true);
+            });
+            game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.CENIMATIC);
+            game.waitFor(() => ++frames > 0 && game.dungeon.gameState == DUNGEON_STATE.NORMAL);
+            game.step(() =>
+            {
+                Assert.InRange(frames / 30.0, 4.9, 5.5);
+                Assert.Equal(new Point(4, 3), game.dungeon.player.position_current);
+                VirtualPad.setButton("RIGHT", false);
+                VirtualPad.setButton("LEFT", true);
+            });
+            // back over the trigger: it does not play again
+            game.waitFor(() => game.dungeon.player.position_current.X == 2);
+            game.step(() =>
+            {
+                VirtualPad.setButton("LEFT", false);
+                Assert.Equal(DUNGEON_STATE.NORMAL, game.dungeon.gameState);
+                string[] dialogs = game.dungeon.getBackupFullSave().Split('\n')[1].Split('~')[1].Split(' ');
+                Assert.Equal("True", dialogs[5]);
+            });
+            game.run();
+        }
+
+        [Fact]
         public void pauseAndTheFullMapHoldThePlayerAndBLeavesFromPause()
         {
             DungeonGame game = new DungeonGame();
