@@ -22,7 +22,6 @@ namespace DralaTra.Tests
             bool old_selected_storage = MainMenu.selected_storage;
             DungeonGame game = new DungeonGame();
             SaveFile save = null;
-            int[] rooms = new int[3];
             Environment.SetEnvironmentVariable("DRALATRA_SAVE_DIR", save_folder);
             try
             {
@@ -34,11 +33,24 @@ namespace DralaTra.Tests
                 game.step(() =>
                 {
                     save = new SaveFile(0, null, game.Content, game);
+                    Assert.True(save.new_game);
                     game.loadDungeon(save.GetSaveData, null, save.dungeon);
+                    int[] rooms = new int[3];
                     for (int f = 0; f < 3; f++)
                         rooms[f] = Array.FindAll(save.dungeon.floors[f].rooms, r => r != null && r.room_data != Color.White).Length;
+                    Assert.Equal(new int[] { 35, 33, 22 }, rooms);
                 });
                 game.wait(10);
+                game.step(() =>
+                {
+                    // player.txt: 10 lives, no gold, floor 0 at (42, 32), in room 0
+                    Assert.Equal(10, save.dungeon.player.lives_left);
+                    Assert.Equal(0, save.dungeon.player.Gold);
+                    Assert.Equal(0, save.dungeon.current_floor);
+                    Assert.Equal(new Point(42, 32), save.dungeon.player.position_current);
+                    Assert.Equal(0, save.dungeon.getCurrentFloor().cur_room);
+                    Assert.Equal(0, game.update_result);
+                });
                 game.run();
             }
             finally
@@ -48,15 +60,6 @@ namespace DralaTra.Tests
                 MainMenu.selected_storage = old_selected_storage;
             }
 
-            Assert.True(save.new_game);
-            Assert.Equal(new int[] { 35, 33, 22 }, rooms);
-            // player.txt: 10 lives, no gold, floor 0 at (42, 32), in room 0
-            Assert.Equal(10, save.dungeon.player.lives_left);
-            Assert.Equal(0, save.dungeon.player.Gold);
-            Assert.Equal(0, save.dungeon.current_floor);
-            Assert.Equal(new Point(42, 32), save.dungeon.player.position_current);
-            Assert.Equal(0, save.dungeon.getCurrentFloor().cur_room);
-            Assert.Equal(0, game.update_result);
             // no cell of the floors failed to load (Floor.loadFloor prints those it cannot read)
             Assert.Equal("", game.load_log.ToString());
         }

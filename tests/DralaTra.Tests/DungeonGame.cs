@@ -192,6 +192,7 @@ namespace DralaTra.Tests
                     dungeon.dispose();
                 SpriteHolder.dispose();
                 SpriteHolder.dungeon = null;
+                HUD.stopSubTitle();
                 HUD.dispose();
                 Camera.dispose();
                 ControlManagerXbox.clearMainController();
@@ -208,7 +209,7 @@ namespace DralaTra.Tests
         public void loadDungeon(string save_data, Level[] levels, Dungeon dungeon = null)
         {
             this.dungeon = dungeon = dungeon ?? new Dungeon(Content, this);
-            Assert.False(SpriteHolder.loadSprites(Content, GraphicsDevice, BoardPieces.GAME_DIFFICULTY.MED), "loadSprites failed");
+            Assert.False(SpriteHolder.loadSprites(Content, GraphicsDevice, dungeon.player.Difficulty), "loadSprites failed");
             SpriteHolder.dungeon = dungeon;
             HUD.setupHUD(dungeon, SpriteHolder.sheet_hud, SpriteHolder.sheet_overlay, SpriteHolder.hud_font, SpriteHolder.notification_font);
             dungeon.setupNotes();
