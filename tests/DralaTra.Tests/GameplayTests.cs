@@ -92,6 +92,29 @@ namespace DralaTra.Tests
         }
 
         [Fact]
+        public void aCannonShootsThePlayerInItsLine()
+        {
+            // a cannon at (7,3), its first timing mark (index 24) on its left: it fires left along row 3
+            Level cannon = Level.plain();
+            cannon.monster = new string[] { ".........", ".........", ".........", "......o4.", ".........", ".........", "........." };
+            DungeonGame game = new DungeonGame();
+            int lives = 0;
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(2, 3, 0), new Level[] { cannon, Level.plain(), Level.plain() });
+                lives = game.dungeon.player.lives_left;
+            });
+            game.waitFor(() => game.dungeon.player.isDying);
+            game.step(() =>
+            {
+                Assert.Equal(Player.death_by_cannon, game.dungeon.player.death_by);
+                Assert.Equal(1, game.dungeon.player.deaths_by_cannon);
+                Assert.Equal(lives - 1, game.dungeon.player.lives_left);
+            });
+            game.run();
+        }
+
+        [Fact]
         public void aCheckpointBecomesTheRespawnPointAndAOnItAsksTheTrialToBuy()
         {
             Level checkpoint = Level.plain();
