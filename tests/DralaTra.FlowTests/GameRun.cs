@@ -19,6 +19,7 @@ namespace DralaTra.FlowTests
     {
         public const string SCENE = "DorlaLin.SceneManager.GameManager.active_scene";
         public const string DUNGEON = "DralaTra.MainGame.save_data.dungeon.";
+        public const string SAVE_FILE = "save_file_Player10";
 
         private static readonly string root = findRoot();
         private static readonly string config = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
@@ -28,10 +29,17 @@ namespace DralaTra.FlowTests
         private int cursor;
         public string save_dir;
 
-        public GameRun(params string[] watch)
+        public GameRun(params string[] watch) : this(false, watch) { }
+
+        /// <summary>
+        /// Starts the game, with the first slot saved already if asked.
+        /// </summary>
+        public GameRun(bool saved_slot, params string[] watch)
         {
             save_dir = Path.Combine(Path.GetTempPath(), "dralatra-flow-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(save_dir);
+            Directory.CreateDirectory(Path.Combine(save_dir, "Selnetor_Save_Data"));
+            if (saved_slot)
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "data", SAVE_FILE), savePath);
             string game_dir = Path.Combine(root, "002_DralaTra", "bin", config, "net10.0");
 
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "DralaTra.dll");
@@ -125,6 +133,11 @@ namespace DralaTra.FlowTests
         public void press(string button)
         {
             pad("press " + button + " 300");
+        }
+
+        public string savePath
+        {
+            get { return Path.Combine(save_dir, "Selnetor_Save_Data", SAVE_FILE); }
         }
 
         public bool isActive(string scene)

@@ -108,5 +108,47 @@ namespace DralaTra.FlowTests
                 Assert.Equal("HARD", run.value(GameRun.DUNGEON + "player.Difficulty"));
             }
         }
+
+        [Fact]
+        public void xOnASavedSlotAsksBeforeDeletingAndBReturnsToTheStartScreen()
+        {
+            using (GameRun run = new GameRun(true, STARTED))
+            {
+                toMainMenu(run);
+                run.press("X");
+                run.waitFor("Guide: message box [Warning] Are You Sure?");
+                run.press("A");
+                run.waitFor("Guide: message box answered No");
+                run.pad("wait 500");
+                Assert.True(File.Exists(run.savePath));
+
+                run.press("X");
+                run.waitFor("Guide: message box [Warning] Are You Sure?");
+                run.press("UP");
+                run.press("A");
+                run.waitFor("Guide: message box answered Yes");
+                run.pad("wait 500");
+                Assert.False(File.Exists(run.savePath));
+
+                run.press("B");
+                run.enter("StartScreen");
+            }
+        }
+
+        [Fact]
+        public void aOnASavedSlotLoadsIt()
+        {
+            using (GameRun run = new GameRun(true, STARTED, "DralaTra.LoadingScene.gameReady", "DralaTra.MainGame.cur_state", GameRun.DUNGEON + "player.lives_left"))
+            {
+                toMainMenu(run);
+                run.press("A");
+                run.reach("MainGame");
+                run.waitFor("DralaTra.LoadingScene.gameReady", "True", 120);
+                run.press("START");
+                run.enter("MainGame", 30);
+                Assert.Equal("GAME", run.value("DralaTra.MainGame.cur_state"));
+                Assert.Equal("10", run.value(GameRun.DUNGEON + "player.lives_left"));
+            }
+        }
     }
 }
