@@ -136,6 +136,10 @@ namespace DralaTra
             notes.Add(new Note(new Point(8, 0), -1, null, "Rubber Boots", "Rubber boots note.", note_text_box, font, CATEGORY.ITEM, 8));
             notes.Add(new Note(new Point((int)BASE_NOTE_ID_VALUES.PICKUP_RARE_1, 0), -1, null, "Rare Coin", "Rare coin note.", note_text_box, font, CATEGORY.STORY, (int)BASE_NOTE_ID_VALUES.PICKUP_RARE_1));
 
+            //story notes lying in the dungeon, found by their position and floor
+            notes.Add(new Note(new Point(39, 5), 0, null, "Old Note", "Story note.", note_text_box, font, CATEGORY.STORY, 0));
+            notes.Add(new Note(new Point(38, 29), 0, null, "Torn Note", "Story note.", note_text_box, font, CATEGORY.STORY, 4));
+
             //door notes, found by (Point.Zero, -50 + key needed)
             string[] shard_names = new string[] { "Top Shard", "Left Shard", "Right Shard", "Center Shard" };
             for (TABLET_PIECE key = TABLET_PIECE.TOP; key <= TABLET_PIECE.CENTER; key++)
@@ -594,7 +598,12 @@ namespace DralaTra
             foreach (BaseNote note in notes)
             {
                 if (note.isThisNote(position, floor))
+                {
+                    //floor -1 notes belong to picked up items: finding one shows it
+                    if (floor == -1)
+                        setNote = note;
                     return note;
+                }
             }
             return null;
         }
