@@ -183,6 +183,7 @@ namespace DralaTra.BoardPieces
                             Game1.music_player.playSound(cue_cant_buy);
                             this.state = SHOP_STATE.ON_SQUARE;
                             dungeon.player.dont_walk_selnetor = false;
+                            dungeon.setNote = null;
                         }
                         else
                         {
