@@ -68,7 +68,7 @@ namespace DralaTra.Tests
         private ScreenManager screen_manager;
         private ControlManagerXbox control_manager;
         private Queue<Func<bool>> steps = new Queue<Func<bool>>();
-        private TimeSpan step_time;
+        private int step_frames;
 
         public DungeonGame()
         {
@@ -127,9 +127,10 @@ namespace DralaTra.Tests
             else if (steps.Peek()())
             {
                 steps.Dequeue();
-                step_time = TimeSpan.Zero;
+                step_frames = 0;
             }
-            else if ((step_time += game_time.ElapsedGameTime).TotalSeconds > 20)
+            // counted in frames, not seconds, so that a busy machine's slow frames give a step as long
+            else if (++step_frames > 3000)
                 throw new TimeoutException("a step's condition never held");
             base.Update(game_time);
         }
