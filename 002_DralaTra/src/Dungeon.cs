@@ -522,11 +522,12 @@ namespace DralaTra
         }
 
         /// <summary>
-        /// True if a gas ball may fly over the cell
+        /// True if a gas ball may fly over the cell; it leaves its tower, whose cell is marked a wall
         /// </summary>
         public bool moveGasBall(Point cell)
         {
-            return !blocked(getCurrentFloor(), cell);
+            Floor floor = getCurrentFloor();
+            return !blocked(floor, cell) || floor.floor_look[cell.X, cell.Y].type != FLOOR_LOOK.WALL && floor.id_board_piece[cell.X, cell.Y] != Floor.NULL_ID;
         }
 
         /// <summary>

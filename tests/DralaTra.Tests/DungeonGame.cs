@@ -118,9 +118,13 @@ namespace DralaTra.Tests
                 GameTime dungeon_time = new GameTime(play_time, frame_time);
                 update_result = dungeon.update(dungeon_time);
                 dungeon.endUpdate(dungeon_time);
-                // software rendering takes a third of a second a frame: draw one dungeon frame in 30
+                // software rendering takes a third of a second a frame: draw one dungeon frame in 30; the others are
+                // still collected, as sprites (and the pieces waiting on them) move on when collected
                 if (++play_frames % 30 != 1)
+                {
+                    dungeon.beginDraw(sprite_batch, null, dungeon_time);
                     SuppressDraw();
+                }
             }
             if (steps.Count == 0)
                 Exit();
