@@ -132,7 +132,7 @@ namespace DralaTra.FlowTests
         /// </summary>
         public void press(string button)
         {
-            pad("press " + button + " 300");
+            pad("press " + button + " 500");
         }
 
         public string savePath
