@@ -90,6 +90,28 @@ namespace DralaTra.Tests
         }
 
         [Fact]
+        public void anOpenPitfallTakesThePlayerWhoWalksIn()
+        {
+            // an open pit at (5,3), walked into from the left
+            Level level = Level.plain();
+            level.trap = layer(".....3...");
+            DungeonGame game = new DungeonGame();
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(2, 3, 0), floors(level));
+                VirtualPad.setButton("RIGHT", true);
+            });
+            game.waitFor(() => game.dungeon.player.isDying);
+            game.step(() =>
+            {
+                VirtualPad.setButton("RIGHT", false);
+                Assert.Equal(Player.death_by_trap_open_pitfall, game.dungeon.player.death_by);
+                Assert.InRange(game.dungeon.player.position_current.X, 4, 5);
+            });
+            game.run();
+        }
+
+        [Fact]
         public void aTriggeredStalactiteFallsOnThePlayerStandingUnderIt()
         {
             // a stalactite set off by standing under it, at (4,3): a second to loosen, a second cracking, 1.5 s falling
