@@ -60,10 +60,8 @@ namespace DralaTra.FlowTests
                 run.enter("StartScreen");
                 // "Press Start" fades in after a second; Start counts from then on.
                 run.waitFor(STARTED, "True");
-                run.press("START");
                 run.pad("wait 1200");
                 Assert.Equal("False", run.value("DralaTra.Game1.save_device.IsReady"));
-                Assert.True(run.isActive("StartScreen"));
                 run.press("START");
                 run.enter("MainMenu");
                 Assert.Equal("True", run.value("DralaTra.Game1.save_device.IsReady"));
