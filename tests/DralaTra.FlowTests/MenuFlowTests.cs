@@ -103,7 +103,7 @@ namespace DralaTra.FlowTests
                 int coins = int.Parse(run.value("DralaTra.LoadingScene.coin_count"));
                 Assert.True(coins > 0, "the crab collected no coin");
                 run.press("START");
-                run.enter("MainGame", 30);
+                run.reach("OpenScene", 30);
                 run.waitFor(GameRun.DUNGEON + "player.Gold", coins.ToString());
                 Assert.Equal("HARD", run.value(GameRun.DUNGEON + "player.Difficulty"));
             }

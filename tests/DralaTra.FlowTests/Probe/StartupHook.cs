@@ -1,6 +1,7 @@
 // A test probe, loaded into the game's process with DOTNET_STARTUP_HOOKS beside the virtual pad: every 50 ms it reads the
 // values named in PROBE_WATCH (paths such as "DorlaLin.SceneManager.GameManager.active_scene" or
-// "DralaTra.MainGame.save_data.dungeon.gameState", separated by ';') and prints "probe: <path> = <value>" when one changes.
+// "DralaTra.MainGame.save_data.dungeon.gameState", separated by ';'; "pages[0]" takes an item of an array or list) and
+// prints "probe: <path> = <value>" when one changes.
 // An object's value is its type's name, with " loading" after it while its loadingFinished (a scene's) is false;
 // an unresolved path is "-".
 using System;
@@ -58,8 +59,11 @@ internal class StartupHook
                 for (int j = i; j < parts.Length; j++)
                 {
                     Type owner = j == i ? type : value.GetType();
-                    FieldInfo field = owner.GetField(parts[j], ANY);
-                    value = field != null ? field.GetValue(value) : owner.GetProperty(parts[j], ANY).GetValue(value);
+                    string[] name = parts[j].TrimEnd(']').Split('[');
+                    FieldInfo field = owner.GetField(name[0], ANY);
+                    value = field != null ? field.GetValue(value) : owner.GetProperty(name[0], ANY).GetValue(value);
+                    if (name.Length > 1)
+                        value = ((System.Collections.IList)value)[int.Parse(name[1])];
                 }
                 if (value == null)
                     return "null";
