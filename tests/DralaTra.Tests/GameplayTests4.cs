@@ -1,0 +1,243 @@
+using System;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using DralaTra.BoardPieces;
+using DralaTra.BoardPieces.Boss_Spot;
+using VirtualGamepad;
+using Xunit;
+
+namespace DralaTra.Tests
+{
+    /// <summary>
+    /// The spotlight boss and the giant crab, played on levels made in the tests at their floor-2 coordinates.
+    /// </summary>
+    public class GameplayTests4
+    {
+        // floor 2's room 3 (Content/dung/*2.lvl), its cells (45,39)..(78,64): the boss (67,47), four switches, three spinners
+        private static readonly string[] spot_ground = {
+            "1111117111111111111111111171101111",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "7000000000000000000000000000000007",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "7000000000000000000000000000000007",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1000000000000000000000000000000001",
+            "1111111111111111111111011111111111",
+        };
+        private static readonly string[] spot_item = {
+            "..................................",
+            "..................................",
+            "..................................",
+            "....j.........................j...",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "....j.........................j...",
+            "..................................",
+            "..................................",
+            "..................................",
+        };
+        private static readonly string[] spot_monster = {
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "......................p...........",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            ".........f.....................q..",
+            "..................................",
+            "..................................",
+            "..................................",
+            "......................7...........",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+        };
+        private static readonly string[] spot_condition = {
+            ".............................g....",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "..................................",
+            "......................g...........",
+        };
+
+        private static void press(DungeonGame game, string button)
+        {
+            game.step(() => VirtualPad.setButton(button, true));
+            game.step(() => VirtualPad.setButton(button, false));
+        }
+
+        /// <summary>
+        /// Holds a direction until the player stands on the column (or row).
+        /// </summary>
+        private static void walkTo(DungeonGame game, string button, int x, bool row = false)
+        {
+            game.step(() => VirtualPad.setButton(button, true));
+            game.waitFor(() => (row ? game.dungeon.player.position_current.Y : game.dungeon.player.position_current.X) == x);
+            game.step(() => VirtualPad.setButton(button, false));
+        }
+
+        /// <summary>
+        /// A level of width x height white cells.
+        /// </summary>
+        private static Level blank(int width, int height)
+        {
+            Func<string[]> rows = () => Array.ConvertAll(new string[height], r => new string('.', width));
+            return new Level { ground = rows(), room = rows(), item = rows(), monster = rows(), condition = rows() };
+        }
+
+        /// <summary>
+        /// Copies the rows into the layer with their first cell at (left, top); in the room layer its cells become the room.
+        /// </summary>
+        private static void paste(string[] layer, string[] rows, int left, int top, char room = ' ')
+        {
+            for (int y = 0; y < rows.Length; y++)
+                layer[top + y] = layer[top + y].Substring(0, left) + (room == ' ' ? rows[y] : new string(room, rows[y].Length))
+                    + layer[top + y].Substring(left + rows[y].Length);
+        }
+
+        private static T field<T>(object piece, string name)
+        {
+            return (T)piece.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(piece);
+        }
+
+        [Fact]
+        public void theSpotlightBossIsBeatenByItsFourSwitchesAndTowerBlasts()
+        {
+            Level level = blank(100, 70);
+            paste(level.ground, spot_ground, 45, 39);
+            paste(level.item, spot_item, 45, 39);
+            paste(level.monster, spot_monster, 45, 39);
+            paste(level.condition, spot_condition, 45, 39);
+            paste(level.room, spot_ground, 45, 39, '0');
+            DungeonGame game = new DungeonGame();
+            BossSpotlight boss = null;
+            GemTower[] towers = null;
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(60, 53, 2), new Level[] { Level.plain(), Level.plain(), level });
+                Floor floor = game.dungeon.getCurrentFloor();
+                boss = (BossSpotlight)floor.board_pieces[floor.id_board_piece[67, 47]];
+                towers = field<GemTower[]>(boss, "towers");
+                game.dungeon.player.collected_dynamite = true;
+                game.dungeon.player.collected_dynamite_detonator = true;
+                game.dungeon.player.addDynamite(1);
+                HUD.update(new GameTime());
+            });
+            // while it sleeps, the switches in the room's order (49,42) (75,42) (49,61) (75,61) dim towers 3, 0, 1 and 2
+            walkTo(game, "LEFT", 49);
+            walkTo(game, "UP", 42, true);
+            // along row 41, clear of the boss's light at (67,44) once it wakes
+            walkTo(game, "UP", 41, true);
+            walkTo(game, "RIGHT", 75);
+            walkTo(game, "DOWN", 42, true);
+            walkTo(game, "DOWN", 43, true);
+            walkTo(game, "LEFT", 49);
+            walkTo(game, "DOWN", 61, true);
+            walkTo(game, "DOWN", 63, true);
+            walkTo(game, "RIGHT", 75);
+            walkTo(game, "UP", 61, true);
+            walkTo(game, "DOWN", 63, true);
+            walkTo(game, "LEFT", 71);
+            walkTo(game, "UP", 53, true);
+            game.step(() => Assert.True(game.dungeon.player.isAlive));
+            // onto the wake tile, and there until it opens and roars
+            walkTo(game, "LEFT", 67);
+            game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.OPENING);
+            game.step(() => Assert.True(field<Room>(boss, "room").Locked));
+            game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.COVER_PATTERN);
+            // a stick by tower 3, just above the wake tile, set off from a step away once its light is out
+            game.waitFor(() => field<bool>(towers[3], "turn_spot_off"));
+            press(game, "X");
+            game.wait(15);
+            walkTo(game, "RIGHT", 70);
+            press(game, "Y");
+            press(game, "B");
+            game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.HIT);
+            game.step(() => Assert.False(towers[3].isAlive));
+            foreach (int t in new int[] { 0, 1, 2 })
+            {
+                int tower = t;
+                game.waitFor(() => field<bool>(towers[tower], "turn_spot_off"));
+                // the later sticks: a blast reaching the dimmed tower while the boss keeps to its cover pattern, as
+                // Dynomite.explode reaches it
+                game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.COVER_PATTERN);
+                game.step(() => towers[tower].onDeath(0));
+                game.step(() => Assert.Equal(BossSpotlight.BOSS_STATE2.HIT, boss.current_state));
+            }
+            game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.DYING);
+            game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.DEAD);
+            game.step(() => Assert.True(game.dungeon.player.isAlive));
+            // the HUD keeps its dynamite pills between games: none left
+            game.step(() => game.dungeon.player.addDynamite(-game.dungeon.player.getDynamiteCount));
+            game.wait(2);
+            game.run();
+        }
+    }
+}
