@@ -239,5 +239,51 @@ namespace DralaTra.Tests
             game.wait(2);
             game.run();
         }
+
+        [Fact]
+        public void aBlownCrabHoleInsideTheGiantCrabsBoxMakesItMournAndLetsThePlayerBy()
+        {
+            // the giant crab's room where floor 2 now holds it (Content/dung/*2.lvl): the crab at (159,155), a crab
+            // hole at (154,152) inside its box (153,150)-(174,171)
+            Level level = blank(170, 165);
+            for (int y = 149; y <= 161; y++)
+                for (int x = 151; x <= 167; x++)
+                {
+                    put(level.ground, x, y, x == 151 || x == 167 || y == 149 || y == 161 ? '1' : '0');
+                    put(level.room, x, y, '0');
+                }
+            put(level.monster, 159, 155, 'n');
+            put(level.monster, 154, 152, '1');
+            DungeonGame game = new DungeonGame();
+            GiantCrab crab = null;
+            BoardPiece hole = null;
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(166, 160, 0), new Level[] { level, Level.plain(), Level.plain() });
+                Floor floor = game.dungeon.getCurrentFloor();
+                crab = (GiantCrab)floor.board_pieces[floor.id_board_piece[159, 155]];
+                hole = floor.board_pieces[floor.id_board_piece[154, 152]];
+            });
+            // the player waits beyond its 400 px: it sits
+            game.wait(15);
+            game.step(() => Assert.Equal("SITTING", field<object>(crab, "state").ToString()));
+            // a blast reaching the hole, as Dynomite.explode reaches it: the crab goes to it
+            game.step(() => hole.onDeath(0));
+            game.waitFor(() => field<object>(crab, "state").ToString() == "BABY");
+            // and while it mourns there the player walks past its seat, well inside the 400 px, unchased
+            walkTo(game, "LEFT", 160);
+            game.waitFor(() => Vector2.Distance(crab.world_position, field<Vector2>(crab, "target")) < 20);
+            game.step(() => Assert.Equal("BABY", field<object>(crab, "state").ToString()));
+            game.step(() => Assert.True(game.dungeon.player.isAlive));
+            game.wait(2);
+            game.run();
+        }
+
+        private static void put(string[] rows, int x, int y, char c)
+        {
+            char[] row = rows[y].ToCharArray();
+            row[x] = c;
+            rows[y] = new string(row);
+        }
     }
 }
