@@ -140,16 +140,6 @@ namespace DralaTra.FlowTests
             get { return Path.Combine(save_dir, "Selnetor_Save_Data", SAVE_FILE); }
         }
 
-        public bool isActive(string scene)
-        {
-            return value(SCENE) == scene;
-        }
-
-        public bool exited
-        {
-            get { return process.HasExited; }
-        }
-
         public void Dispose()
         {
             if (!process.HasExited)
