@@ -164,22 +164,26 @@ namespace DralaTra.FlowTests
         }
 
         [Fact]
-        public void withNoLivesLeftGameOverContinuesWithTenLives()
+        public void withNoLivesLeftGameOverContinuesWithTenLivesOrGoesToTheMainMenu()
         {
             using (GameRun run = play())
             {
-                toDungeon(run);
                 // East along the corridor to (59,32), then south into the room below, where a loose rock at (59,46)
                 // falls on whoever stands on it two seconds; the player comes back at the room's door (59,39).
-                walkTo(run, "X", 59);
-                for (int lives = 9; lives >= 0; lives--)
+                Action loseEveryLife = () =>
                 {
-                    walkTo(run, "Y", 46);
-                    run.waitFor(LIVES, lives.ToString(), 30);
-                    if (lives > 0)
-                        run.waitFor("probe: " + ALIVE + " = True", 30, true);
-                }
-                run.enter("GameOver", 30);
+                    walkTo(run, "X", 59);
+                    for (int lives = 9; lives >= 0; lives--)
+                    {
+                        walkTo(run, "Y", 46);
+                        run.waitFor(LIVES, lives.ToString(), 30);
+                        if (lives > 0)
+                            run.waitFor("probe: " + ALIVE + " = True", 30, true);
+                    }
+                    run.enter("GameOver", 30);
+                };
+                toDungeon(run);
+                loseEveryLife();
                 run.press("A");
                 run.enter("MainGame", 30);
                 run.waitFor(LIVES, "10", 30);
@@ -187,6 +191,10 @@ namespace DralaTra.FlowTests
                 Assert.Equal("GAME", run.value(GAME_STATE));
                 Assert.Equal("42", run.value(TILE_X));
                 Assert.Equal("32", run.value(TILE_Y));
+
+                loseEveryLife();
+                run.press("B");
+                run.enter("MainMenu", 30);
             }
         }
 
