@@ -178,7 +178,10 @@ namespace DralaTra.FlowTests
                         walkTo(run, "Y", 46);
                         run.waitFor(LIVES, lives.ToString(), 30);
                         if (lives > 0)
+                        {
                             run.waitFor("probe: " + ALIVE + " = True", 30, true);
+                            run.waitFor(TILE_Y, "39", 30);
+                        }
                     }
                     run.enter("GameOver", 30);
                 };
