@@ -170,6 +170,26 @@ namespace DralaTra.Tests
         }
 
         /// <summary>
+        /// Presses a button for one frame.
+        /// </summary>
+        public void press(string button)
+        {
+            step(() => VirtualPad.setButton(button, true));
+            step(() => VirtualPad.setButton(button, false));
+        }
+
+        /// <summary>
+        /// Holds a direction until the player stands on the cell's column (left, right) or row (up, down).
+        /// </summary>
+        public void walkTo(string button, int at)
+        {
+            bool across = button == "LEFT" || button == "RIGHT";
+            step(() => VirtualPad.setButton(button, true));
+            waitFor(() => (across ? dungeon.player.position_current.X : dungeon.player.position_current.Y) == at);
+            step(() => VirtualPad.setButton(button, false));
+        }
+
+        /// <summary>
         /// Adds a step that lets the dungeon run for a number of its frames.
         /// </summary>
         public void wait(int frames)

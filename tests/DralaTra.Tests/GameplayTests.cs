@@ -15,12 +15,6 @@ namespace DralaTra.Tests
         /// <summary>
         /// Presses a button in one frame and lets it go in the next.
         /// </summary>
-        private static void press(DungeonGame game, string button)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
         [Fact]
         public void coinsAddGoldAndTheFirstOneShowsItsNote()
         {
@@ -38,7 +32,7 @@ namespace DralaTra.Tests
                 Assert.Equal(new Point(4, 3), game.dungeon.player.position_current);
                 Assert.Equal(100, game.dungeon.player.Gold);
             });
-            press(game, "A");
+            game.press("A");
             game.waitFor(() => game.dungeon.player.position_current.X == 7);
             game.step(() =>
             {
@@ -69,11 +63,11 @@ namespace DralaTra.Tests
                 Floor floor = game.dungeon.getCurrentFloor();
                 breakable = floor.board_pieces[floor.id_board_piece[5, 3]];
             });
-            press(game, "A");
+            game.press("A");
             game.waitFor(() => breakable.isFrozen);
             game.step(() => Assert.Equal(3, game.dungeon.player.mana_cur));
             // dynamite, then away from its blast
-            press(game, "X");
+            game.press("X");
             game.wait(15);
             game.step(() =>
             {
@@ -135,7 +129,7 @@ namespace DralaTra.Tests
                 Assert.Equal(new Point(4, 3), ItemCheckPoint.current_check_point.position);
                 MainMenu.selected_storage = true;
             });
-            press(game, "A");
+            game.press("A");
             game.step(() => buy_screen = MainGame.show_buy_screen);
             try
             {
@@ -165,9 +159,9 @@ namespace DralaTra.Tests
                 game.dungeon.player.addGold(2500);
             });
             game.wait(2);
-            press(game, "A");
+            game.press("A");
             game.step(() => Assert.Equal(DUNGEON_STATE.NOTE, game.dungeon.gameState));
-            press(game, "A");
+            game.press("A");
             game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.NORMAL);
             game.step(() =>
             {
@@ -175,9 +169,9 @@ namespace DralaTra.Tests
                 Assert.Equal(1, game.dungeon.player.dynamite_strength);
             });
             // the next one costs more than is left: B leaves without buying
-            press(game, "A");
+            game.press("A");
             game.step(() => Assert.Equal(DUNGEON_STATE.NOTE, game.dungeon.gameState));
-            press(game, "B");
+            game.press("B");
             game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.NORMAL);
             game.step(() =>
             {
@@ -230,7 +224,7 @@ namespace DralaTra.Tests
             game.step(() => game.loadDungeon(DungeonGame.playerLine(2, 3, 0), new Level[] { Level.plain(), Level.plain(), Level.plain() }));
             foreach (string overlay in new string[] { "START", "Y" })
             {
-                press(game, overlay);
+                game.press(overlay);
                 game.step(() =>
                 {
                     held_at = game.dungeon.player.position_current;
@@ -243,12 +237,12 @@ namespace DralaTra.Tests
                     Assert.Equal(held_at, game.dungeon.player.position_current);
                 });
                 // A resumes from pause, Y closes the map
-                press(game, overlay == "START" ? "A" : "Y");
+                game.press(overlay == "START" ? "A" : "Y");
                 game.step(() => VirtualPad.setButton("RIGHT", true));
                 game.waitFor(() => game.dungeon.player.position_current != held_at);
                 game.step(() => VirtualPad.setButton("RIGHT", false));
             }
-            press(game, "START");
+            game.press("START");
             game.step(() => Assert.Equal(DUNGEON_STATE.PAUSED, game.dungeon.gameState));
             game.step(() => VirtualPad.setButton("B", true));
             game.waitFor(() => game.update_result == 3);

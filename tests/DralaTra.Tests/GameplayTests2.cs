@@ -31,22 +31,6 @@ namespace DralaTra.Tests
             return rows;
         }
 
-        private static void press(DungeonGame game, string button)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
-        /// <summary>
-        /// Holds a direction until the player stands on the column.
-        /// </summary>
-        private static void walkTo(DungeonGame game, string button, int x)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.waitFor(() => game.dungeon.player.position_current.X == x);
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
         [Theory]
         [InlineData("........b....", true, Player.death_by_large_crab)]
         [InlineData("........1....", true, Player.death_by_large_crab)]
@@ -86,10 +70,10 @@ namespace DralaTra.Tests
             DungeonGame game = new DungeonGame();
             int frames = 0;
             game.step(() => game.loadDungeon(DungeonGame.playerLine(2, 4, 0), new Level[] { gas, Level.plain(), Level.plain() }));
-            walkTo(game, "RIGHT", 3);
+            game.walkTo("RIGHT", 3);
             game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.NOTE);
-            press(game, "A");
-            walkTo(game, "RIGHT", 5);
+            game.press("A");
+            game.walkTo("RIGHT", 5);
             // the fairy takes the first death and leaves half the air
             game.waitFor(() => game.dungeon.player.fairy.Count == 0 || game.dungeon.player.isDying);
             game.step(() => Assert.True(game.dungeon.player.isAlive));
@@ -125,14 +109,14 @@ namespace DralaTra.Tests
                 walls[0] = floor.switchActingAsWall(new Point(5, 2));
                 walls[1] = floor.switchActingAsWall(new Point(6, 2));
             });
-            walkTo(game, "RIGHT", 4);
+            game.walkTo("RIGHT", 4);
             game.step(() =>
             {
                 Assert.True(floor.switch_blue_down);
                 Assert.NotEqual(walls[0], floor.switchActingAsWall(new Point(5, 2)));
                 Assert.NotEqual(walls[1], floor.switchActingAsWall(new Point(6, 2)));
             });
-            walkTo(game, "RIGHT", 8);
+            game.walkTo("RIGHT", 8);
             game.step(() =>
             {
                 Assert.False(floor.switch_blue_down);
@@ -162,7 +146,7 @@ namespace DralaTra.Tests
                 : chest == 'b' ? player.collected_token_purple : player.hasTablet(game.dungeon.floorType(0), TABLET_PIECE.LEFT);
             game.step(() => game.loadDungeon(DungeonGame.playerLine(5, 4, 0), new Level[] { level, Level.plain(), Level.plain() }));
             game.wait(2);
-            press(game, "A");
+            game.press("A");
             // notes that open on the way are closed with A
             bool a_down = false;
             game.waitFor(() =>

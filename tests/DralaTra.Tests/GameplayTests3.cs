@@ -12,22 +12,6 @@ namespace DralaTra.Tests
     /// </summary>
     public class GameplayTests3
     {
-        private static void press(DungeonGame game, string button)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
-        /// <summary>
-        /// Holds a direction until the player stands on the column.
-        /// </summary>
-        private static void walkTo(DungeonGame game, string button, int x)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.waitFor(() => game.dungeon.player.position_current.X == x);
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
         /// <summary>
         /// A level of width x height white cells, on which rooms are drawn.
         /// </summary>
@@ -92,25 +76,25 @@ namespace DralaTra.Tests
                 game.dungeon.player.addDynamite(4);
                 HUD.update(new GameTime());
             });
-            walkTo(game, "RIGHT", 101);
+            game.walkTo("RIGHT", 101);
             game.step(() => Assert.True(room.Locked));
             // while it sleeps through its dialogue, a stick by its resting place
-            walkTo(game, "RIGHT", 111);
-            press(game, "X");
+            game.walkTo("RIGHT", 111);
+            game.press("X");
             game.wait(15);
-            walkTo(game, "LEFT", 107);
+            game.walkTo("LEFT", 107);
             game.waitFor(() => state(boss) == BossBlueFlame.BOSS_STATE_BLUE.ACTIVATE);
             for (int hit = 1; hit <= 3; hit++)
             {
                 // over the switches and onto the button: the boss goes back to rest and can be hurt there
-                walkTo(game, "LEFT", 102);
-                walkTo(game, "RIGHT", 106);
+                game.walkTo("LEFT", 102);
+                game.walkTo("RIGHT", 106);
                 game.waitFor(() => state(boss) == BossBlueFlame.BOSS_STATE_BLUE.VUANLERABLE);
                 if (hit == 1)
                 {
                     // Y sets the sticks off and opens the full map; B closes it
-                    press(game, "Y");
-                    press(game, "B");
+                    game.press("Y");
+                    game.press("B");
                 }
                 else
                     // the later sticks: a blast reaching it, as Dynomite.explode reaches it

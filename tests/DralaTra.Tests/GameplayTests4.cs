@@ -127,22 +127,6 @@ namespace DralaTra.Tests
             "......................g...........",
         };
 
-        private static void press(DungeonGame game, string button)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
-        /// <summary>
-        /// Holds a direction until the player stands on the column (or row).
-        /// </summary>
-        private static void walkTo(DungeonGame game, string button, int x, bool row = false)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.waitFor(() => (row ? game.dungeon.player.position_current.Y : game.dungeon.player.position_current.X) == x);
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
         /// <summary>
         /// A level of width x height white cells.
         /// </summary>
@@ -191,34 +175,34 @@ namespace DralaTra.Tests
                 HUD.update(new GameTime());
             });
             // while it sleeps, the switches in the room's order (49,42) (75,42) (49,61) (75,61) dim towers 3, 0, 1 and 2
-            walkTo(game, "LEFT", 49);
-            walkTo(game, "UP", 42, true);
+            game.walkTo("LEFT", 49);
+            game.walkTo("UP", 42);
             // along row 41, clear of the boss's light at (67,44) once it wakes
-            walkTo(game, "UP", 41, true);
-            walkTo(game, "RIGHT", 75);
-            walkTo(game, "DOWN", 42, true);
-            walkTo(game, "DOWN", 43, true);
-            walkTo(game, "LEFT", 49);
-            walkTo(game, "DOWN", 61, true);
-            walkTo(game, "DOWN", 63, true);
-            walkTo(game, "RIGHT", 75);
-            walkTo(game, "UP", 61, true);
-            walkTo(game, "DOWN", 63, true);
-            walkTo(game, "LEFT", 71);
-            walkTo(game, "UP", 53, true);
+            game.walkTo("UP", 41);
+            game.walkTo("RIGHT", 75);
+            game.walkTo("DOWN", 42);
+            game.walkTo("DOWN", 43);
+            game.walkTo("LEFT", 49);
+            game.walkTo("DOWN", 61);
+            game.walkTo("DOWN", 63);
+            game.walkTo("RIGHT", 75);
+            game.walkTo("UP", 61);
+            game.walkTo("DOWN", 63);
+            game.walkTo("LEFT", 71);
+            game.walkTo("UP", 53);
             game.step(() => Assert.True(game.dungeon.player.isAlive));
             // onto the wake tile, and there until it opens and roars
-            walkTo(game, "LEFT", 67);
+            game.walkTo("LEFT", 67);
             game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.OPENING);
             game.step(() => Assert.True(field<Room>(boss, "room").Locked));
             game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.COVER_PATTERN);
             // a stick by tower 3, just above the wake tile, set off from a step away once its light is out
             game.waitFor(() => field<bool>(towers[3], "turn_spot_off"));
-            press(game, "X");
+            game.press("X");
             game.wait(15);
-            walkTo(game, "RIGHT", 70);
-            press(game, "Y");
-            press(game, "B");
+            game.walkTo("RIGHT", 70);
+            game.press("Y");
+            game.press("B");
             game.waitFor(() => boss.current_state == BossSpotlight.BOSS_STATE2.HIT);
             game.step(() => Assert.False(towers[3].isAlive));
             foreach (int t in new int[] { 0, 1, 2 })
@@ -271,7 +255,7 @@ namespace DralaTra.Tests
             game.step(() => hole.onDeath(0));
             game.waitFor(() => field<object>(crab, "state").ToString() == "BABY");
             // and while it mourns there the player walks past its seat, well inside the 400 px, unchased
-            walkTo(game, "LEFT", 160);
+            game.walkTo("LEFT", 160);
             game.waitFor(() => Vector2.Distance(crab.world_position, field<Vector2>(crab, "target")) < 20);
             game.step(() => Assert.Equal("BABY", field<object>(crab, "state").ToString()));
             game.step(() => Assert.True(game.dungeon.player.isAlive));

@@ -15,23 +15,6 @@ namespace DralaTra.Tests
     /// </summary>
     public class GameplayTests5
     {
-        private static void press(DungeonGame game, string button)
-        {
-            game.step(() => VirtualPad.setButton(button, true));
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
-        /// <summary>
-        /// Holds a direction until the player stands on the cell's column (left, right) or row (up, down).
-        /// </summary>
-        private static void walkTo(DungeonGame game, string button, int at)
-        {
-            bool across = button == "LEFT" || button == "RIGHT";
-            game.step(() => VirtualPad.setButton(button, true));
-            game.waitFor(() => (across ? game.dungeon.player.position_current.X : game.dungeon.player.position_current.Y) == at);
-            game.step(() => VirtualPad.setButton(button, false));
-        }
-
         /// <summary>
         /// A layer of the plain 9 x 7 room, empty but for one row.
         /// </summary>
@@ -67,7 +50,7 @@ namespace DralaTra.Tests
                 Floor floor = game.dungeon.getCurrentFloor();
                 pitfall = floor.trapspots[floor.id_traps[4, 3]];
             });
-            walkTo(game, "RIGHT", 4);
+            game.walkTo("RIGHT", 4);
             // what is drawn of it, frame by frame, until the player falls
             game.waitFor(() =>
             {
@@ -120,7 +103,7 @@ namespace DralaTra.Tests
             DungeonGame game = new DungeonGame();
             int frames = 0;
             game.step(() => game.loadDungeon(DungeonGame.playerLine(2, 3, 0), floors(level)));
-            walkTo(game, "RIGHT", 4);
+            game.walkTo("RIGHT", 4);
             game.waitFor(() => ++frames > 0 && game.dungeon.player.isDying);
             game.step(() =>
             {
@@ -176,11 +159,11 @@ namespace DralaTra.Tests
                 Floor floor = game.dungeon.getCurrentFloor();
                 cannon = floor.board_pieces[floor.id_board_piece[7, 3]];
             });
-            press(game, "A");
+            game.press("A");
             game.waitFor(() => cannon.isFrozen);
-            press(game, "X");
+            game.press("X");
             game.wait(15);
-            walkTo(game, "LEFT", 3);
+            game.walkTo("LEFT", 3);
             game.waitFor(() => !cannon.isAlive);
             game.step(() =>
             {
@@ -234,11 +217,11 @@ namespace DralaTra.Tests
                 HUD.update(new GameTime());
                 Assert.False(game.dungeon.movePlayer(new Point(5, 3)));
             });
-            press(game, "X");
+            game.press("X");
             game.wait(15);
-            walkTo(game, "LEFT", 1);
+            game.walkTo("LEFT", 1);
             game.waitFor(() => !game.dungeon.getCurrentFloor().pickups[game.dungeon.getCurrentFloor().id_pickups[5, 3]].is_buried);
-            walkTo(game, "RIGHT", 6);
+            game.walkTo("RIGHT", 6);
             game.step(() => game.dungeon.player.addDynamite(-game.dungeon.player.getDynamiteCount));
             game.wait(2);
             game.run();
@@ -259,12 +242,12 @@ namespace DralaTra.Tests
                 game.loadDungeon(DungeonGame.playerLine(2, 3, 0), floors(level));
                 room = game.dungeon.getCurrentFloor().rooms[0];
             });
-            walkTo(game, "RIGHT", 3);
+            game.walkTo("RIGHT", 3);
             game.wait(2);
             game.step(() => Assert.True(room.Locked));
-            walkTo(game, "RIGHT", 6);
+            game.walkTo("RIGHT", 6);
             game.step(() => Assert.True(room.Locked));
-            walkTo(game, "DOWN", 5);
+            game.walkTo("DOWN", 5);
             game.wait(2);
             game.step(() => Assert.False(room.Locked));
             game.run();
