@@ -115,7 +115,7 @@ namespace DralaTra
         }
 
         /// <summary>
-        /// Builds the notes the pickups, doors and chests find. No note text exists, the texts are placeholders
+        /// Builds the notes the pickups, doors and chests find
         /// </summary>
         public void setupNotes()
         {
@@ -547,8 +547,7 @@ namespace DralaTra
         }
 
         /// <summary>
-        /// Starts a one cell move of a board piece if the cell is free; BoardPiece.update moves it there.
-        /// Every caller passes false for flag, it changes nothing
+        /// Starts a one cell move of a board piece if the cell is free; BoardPiece.update moves it there
         /// </summary>
         public bool moveBoardPiece(BoardPiece board_piece, Point offset, bool flag)
         {

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Microsoft.Xna.Framework.Input;
 
-[assembly: InternalsVisibleTo("LORVOZAFramework.Tests")]
 [assembly: InternalsVisibleTo("DralaTra.Tests")]
 
 namespace Microsoft.Xna.Framework.GamerServices

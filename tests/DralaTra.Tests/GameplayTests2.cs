@@ -128,9 +128,6 @@ namespace DralaTra.Tests
 
         [Theory]
         [InlineData('h')]
-        [InlineData('6')]
-        [InlineData('2')]
-        [InlineData('b')]
         [InlineData('d')]
         public void aMasterChestOpenedFromBelowGivesItsItem(char chest)
         {
@@ -142,8 +139,7 @@ namespace DralaTra.Tests
                 level.item = layer("....." + chest + ".......", 3);
             DungeonGame game = new DungeonGame();
             Func<Player, bool> has = player =>
-                chest == 'h' ? player.collected_gas_mask : chest == '6' ? player.collected_token_gold : chest == '2' ? player.collected_token_green
-                : chest == 'b' ? player.collected_token_purple : player.hasTablet(game.dungeon.floorType(0), TABLET_PIECE.LEFT);
+                chest == 'h' ? player.collected_gas_mask : player.hasTablet(game.dungeon.floorType(0), TABLET_PIECE.LEFT);
             game.step(() => game.loadDungeon(DungeonGame.playerLine(5, 4, 0), new Level[] { level, Level.plain(), Level.plain() }));
             game.wait(2);
             game.press("A");

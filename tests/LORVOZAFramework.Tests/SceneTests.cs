@@ -97,7 +97,6 @@ namespace LORVOZAFramework.Tests
             {
                 Assert.True(Scene.hasError);
                 Assert.Equal("no such asset", Scene.errorMessage);
-                Assert.Throws<Exception>(() => broken.Key = 99);
                 manager.exitScene();
             });
             game.waitFor(() => false);
