@@ -31,15 +31,17 @@ namespace DralaTra.FlowTests
 
         public GameRun(params string[] watch) : this(false, watch) { }
 
+        public GameRun(bool saved_slot, params string[] watch) : this(saved_slot ? SAVE_FILE : null, watch) { }
+
         /// <summary>
-        /// Starts the game, with the first slot saved already if asked.
+        /// Starts the game, with a save of data/ in the first slot if one is named.
         /// </summary>
-        public GameRun(bool saved_slot, params string[] watch)
+        public GameRun(string saved_slot, string[] watch)
         {
             save_dir = Path.Combine(Path.GetTempPath(), "dralatra-flow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(save_dir, "Selnetor_Save_Data"));
-            if (saved_slot)
-                File.Copy(Path.Combine(AppContext.BaseDirectory, "data", SAVE_FILE), savePath);
+            if (saved_slot != null)
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "data", saved_slot), savePath);
             string game_dir = Path.Combine(root, "002_DralaTra", "bin", config, "net10.0");
 
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "DralaTra.dll");

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -227,6 +228,40 @@ namespace DralaTra.FlowTests
                 run.enter("MainGame", 30);
                 run.waitFor(GAME_STATE, "GAME");
                 Assert.Equal("True", run.value(trial));
+            }
+        }
+
+        [Fact]
+        public void theFourShardsOpenTheMasterDoorToTheEndingWhichSavesAndGoesToTheMainMenu()
+        {
+            // the dungeon's sprite batch ends each frame what it begins, unless a draw failed
+            string drawing = GameRun.SCENE + ".sprite_batch._beginCalled";
+            string door = GameRun.DUNGEON + "floors[2].rooms[5].pieces_in_room[0].door_alive";
+            // floor 2, (70,18), below the closed master door (70,14), with the four shards of the gas tablet
+            using (GameRun run = new GameRun("save_below_master_door", new[] { MenuFlowTests.STARTED, READY, GAME_STATE, STATE, PIXEL_X, PIXEL_Y, drawing, door }))
+            {
+                MenuFlowTests.toMainMenu(run);
+                run.press("A");
+                run.reach("MainGame");
+                run.waitFor(READY, "True", 120);
+                run.press("START");
+                run.enter("MainGame", 30);
+                run.waitFor(STATE, "NORMAL", 30);
+                run.waitFor(drawing, "True", 10);
+                run.waitFor(drawing, "False", 10);
+
+                walkTo(run, "Y", 16);
+                run.waitFor(door, "False", 30);
+                // round the tablet stone at (70,15), up to the end event at (70,6)
+                walkTo(run, "X", 69);
+                walkTo(run, "Y", 6);
+                walkTo(run, "X", 70);
+                run.waitFor(GAME_STATE, "ENDING", 120);
+                run.enter("EndCredits", 60);
+                string[] save = File.ReadAllLines(run.savePath);
+                Assert.Equal(new[] { "89", "85", "1" }, save[0].Split('~').Skip(112).Take(3));
+                Assert.EndsWith("True", save[3].Trim());
+                run.enter("MainMenu", 120);
             }
         }
     }

@@ -2220,7 +2220,7 @@ namespace DralaTra
 
                 for (DUNGEON_TYPE tt = DUNGEON_TYPE.GAS; tt <= DUNGEON_TYPE.REGAL; tt++)
                 {
-                    for (DralaTra.Pickups.TABLET_PIECE tp = DralaTra.Pickups.TABLET_PIECE.TOP; tp <= DralaTra.Pickups.TABLET_PIECE.RIGHT; tp++)
+                    for (DralaTra.Pickups.TABLET_PIECE tp = DralaTra.Pickups.TABLET_PIECE.TOP; tp <= DralaTra.Pickups.TABLET_PIECE.CENTER; tp++)
                     {
                         source_rect.Width = 60;
                         source_rect.Height = 60;
@@ -2238,7 +2238,7 @@ namespace DralaTra
                 source_rect.X = 0;
                 source_rect.Y = 0;
 
-                for (DralaTra.Pickups.TABLET_PIECE tp = DralaTra.Pickups.TABLET_PIECE.TOP; tp <= DralaTra.Pickups.TABLET_PIECE.RIGHT; tp++)
+                for (DralaTra.Pickups.TABLET_PIECE tp = DralaTra.Pickups.TABLET_PIECE.TOP; tp <= DralaTra.Pickups.TABLET_PIECE.CENTER; tp++)
                 {
                     source_rect.X = 0 + source_rect.Width * (int)tp;
                     source_rect.Y = 0 + source_rect.Height * 3;
