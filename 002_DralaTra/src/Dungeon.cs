@@ -319,6 +319,8 @@ namespace DralaTra
 
             particle_engine.update(game_time);
             SpriteHolder.update(game_time);
+            //the camera glides to a room the player enters, then follows him in it
+            Camera.updateCameraPosition(player, game_time);
             Camera.updateCamera(this, game_time);
             player.time_played += game_time.ElapsedGameTime.TotalSeconds;
         }
@@ -424,8 +426,7 @@ namespace DralaTra
             floor.switch_blue_down = player.reload_switch_dir;
             floor.current_room.resetRoom(false);
             event_handler.onPlayerDeath(false);
-            Camera.resetCameraFromDeath(player);
-            floor.current_room.onEnter();
+            Camera.changeFloor(player.position_current, floor);
             Game1.music_player.changeRoom(current_floor, floor.cur_room);
         }
 
