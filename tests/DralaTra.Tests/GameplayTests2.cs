@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using DralaTra.BoardPieces;
 using DralaTra.Pickups;
@@ -36,7 +37,6 @@ namespace DralaTra.Tests
         [InlineData("........1....", true, Player.death_by_large_crab)]
         [InlineData("........l....", true, Player.death_by_spotlight)]
         [InlineData("........n....", true, Player.death_by_large_crab)]
-        [InlineData(".......oi....", false, Player.death_by_stone_roller)]
         public void aMonsterKillsThePlayerItReaches(string row, bool walk, int death_by)
         {
             DungeonGame game = new DungeonGame();
@@ -48,6 +48,31 @@ namespace DralaTra.Tests
             });
             game.waitFor(() => game.dungeon.player.isDying || ++frames > 900);
             game.step(() => Assert.Equal(death_by, game.dungeon.player.death_by));
+            game.run();
+        }
+
+        [Fact]
+        public void aWheelRollsOverThePlayerInItsLaneAndIntoThePitAtItsEnd()
+        {
+            // floor 1's room 8: the wheel base at (23,27) rolls its wheels down column 23 to the pit at (23,37)
+            DungeonGame game = new DungeonGame();
+            Wheel wheel = null;
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(23, 36, 1), null);
+                Floor floor = game.dungeon.getCurrentFloor();
+                wheel = ((Wheel[])typeof(WheelBase).GetField("wheels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(floor.board_pieces[floor.id_board_piece[23, 27]]))[0];
+            });
+            game.waitFor(() => game.dungeon.player.isDying);
+            game.step(() => Assert.Equal(Player.death_by_stone_roller, game.dungeon.player.death_by));
+            game.waitFor(() => wheel.active_wheel && !wheel.isAlive);
+            game.step(() =>
+            {
+                Floor floor = game.dungeon.getCurrentFloor();
+                Assert.Equal(new Point(23, 37), wheel.position_current);
+                Assert.Equal(FLOOR_LOOK.PITFALL, floor.floor_look[23, 37].type);
+                Assert.Equal(8, floor.getColor(floor.col_rooms, 23, 37).R);
+            });
             game.run();
         }
 
