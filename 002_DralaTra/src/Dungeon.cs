@@ -319,8 +319,9 @@ namespace DralaTra
 
             particle_engine.update(game_time);
             SpriteHolder.update(game_time);
-            //the camera glides to a room the player enters, then follows him in it
-            Camera.updateCameraPosition(player, game_time);
+            //the player's camera glides to a room he enters, then follows him in it
+            if (Camera.CameraControls == Player.camera_controls)
+                Camera.updateCameraPosition(player, game_time);
             Camera.updateCamera(this, game_time);
             player.time_played += game_time.ElapsedGameTime.TotalSeconds;
         }
