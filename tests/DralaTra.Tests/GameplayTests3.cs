@@ -8,97 +8,72 @@ using Xunit;
 namespace DralaTra.Tests
 {
     /// <summary>
-    /// The bosses, hazards and pickups not played yet, on the pad on levels made in the tests.
+    /// The blue flame boss, on the pad in its room of the game's own floor 1.
     /// </summary>
     public class GameplayTests3
     {
-        /// <summary>
-        /// A level of width x height white cells, on which rooms are drawn.
-        /// </summary>
-        private static Level blank(int width, int height)
-        {
-            Func<string[]> rows = () => Array.ConvertAll(new string[height], r => new string('.', width));
-            return new Level { ground = rows(), room = rows(), item = rows(), monster = rows(), condition = rows() };
-        }
-
-        /// <summary>
-        /// Draws a walled room on the ground layer, its cells (walls too) in the room layer as the room character.
-        /// </summary>
-        private static void drawRoom(Level level, int left, int top, int right, int bottom, char room)
-        {
-            for (int y = top; y <= bottom; y++)
-                for (int x = left; x <= right; x++)
-                {
-                    put(level.ground, x, y, x == left || x == right || y == top || y == bottom ? '1' : '0');
-                    put(level.room, x, y, room);
-                }
-        }
-
-        private static void put(string[] rows, int x, int y, char c)
-        {
-            char[] row = rows[y].ToCharArray();
-            row[x] = c;
-            rows[y] = new string(row);
-        }
-
         private static BossBlueFlame.BOSS_STATE_BLUE state(BossBlueFlame boss)
         {
             return (BossBlueFlame.BOSS_STATE_BLUE)typeof(BossBlueFlame).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boss);
         }
 
         [Fact]
-        public void theBlueFlameBossIsBeatenByItsSwitchesAndThreeBlastsWhileItRests()
+        public void theBlueFlameBossIsBeatenOnItsPlatformByItsSwitchesAndThreeBlastsWhileItRests()
         {
-            // its room is entered at the event's lock tiles (101,78..80); three latching switches (103..105,79) and a
-            // button (106,79) on the way in; the boss rests at (112,79)
-            Level level = blank(120, 90);
-            drawRoom(level, 94, 76, 100, 82, '0');
-            drawRoom(level, 100, 72, 118, 86, '1');
-            put(level.ground, 100, 79, '0');
-            level.legend['F'] = new Color(23, 0, 0);
-            foreach (int y in new int[] { 78, 79, 80 })
-                put(level.condition, 101, y, 'F');
-            foreach (int x in new int[] { 103, 104, 105 })
-                put(level.item, x, 79, 'j');
-            put(level.condition, 106, 79, 'd');
-            put(level.monster, 112, 79, '0');
+            // floor 1's room 22: in from the door (100,79) over the lock tiles (101,78..80) along row 79 onto a platform
+            // (109..125, 71..83) over open pits; latching switches at (125,83), (125,71) and (109,71), the button at
+            // (109,83); the boss rests at (117,77)
             DungeonGame game = new DungeonGame();
             BossBlueFlame boss = null;
             Room room = null;
+            // each frame of the fight the boss flies over the floor
+            Func<Func<bool>, Func<bool>> onTheFloor = done => () =>
+            {
+                Floor floor = game.dungeon.getCurrentFloor();
+                Point at = new Point((int)Math.Round(boss.world_position.X / 60), (int)Math.Round(boss.world_position.Y / 60));
+                Assert.True(at.X >= 0 && at.Y >= 0 && at.X < floor.floor_width && at.Y < floor.floor_height, "the boss left the floor at " + at);
+                return done();
+            };
+            Action<string, int> walk = (button, at) =>
+            {
+                bool across = button == "LEFT" || button == "RIGHT";
+                game.step(() => VirtualPad.setButton(button, true));
+                game.waitFor(onTheFloor(() => (across ? game.dungeon.player.position_current.X : game.dungeon.player.position_current.Y) == at));
+                game.step(() => VirtualPad.setButton(button, false));
+            };
             game.step(() =>
             {
-                game.loadDungeon(DungeonGame.playerLine(98, 79, 0), new Level[] { level, Level.plain(), Level.plain() });
+                game.loadDungeon(DungeonGame.playerLine(98, 79, 1), null);
                 Floor floor = game.dungeon.getCurrentFloor();
-                boss = (BossBlueFlame)floor.board_pieces[floor.id_board_piece[112, 79]];
-                room = floor.rooms[1];
+                boss = (BossBlueFlame)floor.board_pieces[floor.id_board_piece[117, 77]];
+                room = floor.rooms[22];
                 game.dungeon.player.collected_dynamite = true;
                 game.dungeon.player.collected_dynamite_detonator = true;
                 game.dungeon.player.addDynamite(4);
                 HUD.update(new GameTime());
             });
-            game.walkTo("RIGHT", 101);
+            walk("RIGHT", 101);
             game.step(() => Assert.True(room.Locked));
-            // while it sleeps through its dialogue, a stick by its resting place
-            game.walkTo("RIGHT", 111);
-            game.press("X");
-            game.wait(15);
-            game.walkTo("LEFT", 107);
+            walk("RIGHT", 111);
             game.waitFor(() => state(boss) == BossBlueFlame.BOSS_STATE_BLUE.ACTIVATE);
             for (int hit = 1; hit <= 3; hit++)
             {
-                // over the switches and onto the button: the boss goes back to rest and can be hurt there
-                game.walkTo("LEFT", 102);
-                game.walkTo("RIGHT", 106);
-                game.waitFor(() => state(boss) == BossBlueFlame.BOSS_STATE_BLUE.VUANLERABLE);
-                if (hit == 1)
-                {
-                    // Y sets the sticks off and opens the full map; B closes it
-                    game.press("Y");
-                    game.press("B");
-                }
-                else
-                    // the later sticks: a blast reaching it, as Dynomite.explode reaches it
-                    game.step(() => boss.onDeath(0));
+                // round the platform over its switches, the way the boss veers away from, onto the button: the boss goes
+                // back to rest
+                walk("DOWN", 83);
+                walk("RIGHT", 125);
+                walk("UP", 71);
+                walk("LEFT", 109);
+                walk("DOWN", 83);
+                game.waitFor(onTheFloor(() => state(boss) == BossBlueFlame.BOSS_STATE_BLUE.VUANLERABLE));
+                // a stick under its resting place, away from it and its angry fireballs, and Y sets it off (and opens the
+                // full map, B closes it)
+                walk("UP", 78);
+                walk("RIGHT", 117);
+                game.press("X");
+                walk("RIGHT", 123);
+                game.press("Y");
+                game.press("B");
                 int hits = hit;
                 game.waitFor(() => boss.Hits == hits);
                 game.step(() => Assert.True(game.dungeon.player.isAlive));

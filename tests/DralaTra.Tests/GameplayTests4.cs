@@ -225,49 +225,51 @@ namespace DralaTra.Tests
         }
 
         [Fact]
-        public void aBlownCrabHoleInsideTheGiantCrabsBoxMakesItMournAndLetsThePlayerBy()
+        public void theGiantCrabSitsAsThePlayerComesInByTheDoorAndMournsACrabBlownInItsBox()
         {
-            // the giant crab's room where floor 2 now holds it (Content/dung/*2.lvl): the crab at (159,155), a crab
-            // hole at (154,152) inside its box (153,150)-(174,171)
-            Level level = blank(170, 165);
-            for (int y = 149; y <= 161; y++)
-                for (int x = 151; x <= 167; x++)
-                {
-                    put(level.ground, x, y, x == 151 || x == 167 || y == 149 || y == 161 ? '1' : '0');
-                    put(level.room, x, y, '0');
-                }
-            put(level.monster, 159, 155, 'n');
-            put(level.monster, 154, 152, '1');
+            // floor 2's room 9: the giant crab sits at (159,155), a crab hole at (156,152) inside its box (153,150)-(174,171);
+            // the door (152,149) at the foot of a corridor down column 152 from row 145
             DungeonGame game = new DungeonGame();
             GiantCrab crab = null;
             BoardPiece hole = null;
+            Action<string, Func<Vector2, bool>> walk = (button, there) =>
+            {
+                game.step(() => VirtualPad.setButton(button, true));
+                game.waitFor(() => there(game.dungeon.player.position_current_vect));
+                game.step(() => VirtualPad.setButton(button, false));
+            };
             game.step(() =>
             {
-                game.loadDungeon(DungeonGame.playerLine(166, 160, 0), new Level[] { level, Level.plain(), Level.plain() });
+                game.loadDungeon(DungeonGame.playerLine(152, 145, 2), null);
                 Floor floor = game.dungeon.getCurrentFloor();
                 crab = (GiantCrab)floor.board_pieces[floor.id_board_piece[159, 155]];
-                hole = floor.board_pieces[floor.id_board_piece[154, 152]];
+                hole = floor.board_pieces[floor.id_board_piece[156, 152]];
+                game.dungeon.player.collected_dynamite = true;
+                game.dungeon.player.collected_dynamite_detonator = true;
+                game.dungeon.player.addDynamite(1);
+                HUD.update(new GameTime());
             });
-            // the player waits beyond its 400 px: it sits
-            game.wait(15);
+            // in by the door and along the wall, beyond its 400 px: it sits while the hole's crab comes out; a stick at
+            // (154,150), and back up the corridor
+            walk("DOWN", p => p.Y >= 150 * 60);
+            walk("RIGHT", p => p.X >= 154 * 60);
             game.step(() => Assert.Equal("SITTING", field<object>(crab, "state").ToString()));
-            // a blast reaching the hole, as Dynomite.explode reaches it: the crab goes to it
-            game.step(() => hole.onDeath(0));
+            game.press("X");
+            walk("LEFT", p => p.X <= 152 * 60);
+            walk("UP", p => p.Y <= 147 * 60);
+            // the hole's crab walks on the stick, where Y sets it off (and opens the full map, B closes it)
+            game.waitFor(() => hole.position_current.X <= 155);
+            game.press("Y");
+            game.press("B");
             game.waitFor(() => field<object>(crab, "state").ToString() == "BABY");
-            // and while it mourns there the player walks past its seat, well inside the 400 px, unchased
-            game.walkTo("LEFT", 160);
             game.waitFor(() => Vector2.Distance(crab.world_position, field<Vector2>(crab, "target")) < 20);
-            game.step(() => Assert.Equal("BABY", field<object>(crab, "state").ToString()));
-            game.step(() => Assert.True(game.dungeon.player.isAlive));
+            game.step(() =>
+            {
+                Assert.Equal("BABY", field<object>(crab, "state").ToString());
+                Assert.True(game.dungeon.player.isAlive);
+            });
             game.wait(2);
             game.run();
-        }
-
-        private static void put(string[] rows, int x, int y, char c)
-        {
-            char[] row = rows[y].ToCharArray();
-            row[x] = c;
-            rows[y] = new string(row);
         }
     }
 }
