@@ -181,7 +181,7 @@ namespace DralaTra.FlowTests
                         if (lives > 0)
                         {
                             run.waitFor("probe: " + ALIVE + " = True", 30, true);
-                            run.waitFor(TILE_Y, "39", 30);
+                            run.waitFor(PIXEL_Y, "2340", 30);
                         }
                     }
                     run.enter("GameOver", 30);
@@ -216,7 +216,7 @@ namespace DralaTra.FlowTests
 
                 run.press("A");
                 run.enter("BuyScreen", 30);
-                Assert.Equal("BUY_SCREEN", run.value(GAME_STATE));
+                run.waitFor(GAME_STATE, "BUY_SCREEN", 10);
                 run.press("B");
                 run.enter("MainGame", 30);
                 run.waitFor(GAME_STATE, "GAME");
