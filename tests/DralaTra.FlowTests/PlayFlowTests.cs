@@ -234,11 +234,11 @@ namespace DralaTra.FlowTests
         [Fact]
         public void theFourShardsOpenTheMasterDoorToTheEndingWhichSavesAndGoesToTheMainMenu()
         {
-            // the dungeon's sprite batch ends each frame what it begins, unless a draw failed
-            string drawing = GameRun.SCENE + ".sprite_batch._beginCalled";
+            // the HUD, drawn last in a dungeon frame, slides away in a cinematic; it stays put when the frames fail
+            string hud = "DralaTra.HUD.move_hud";
             string door = GameRun.DUNGEON + "floors[2].rooms[5].pieces_in_room[0].door_alive";
             // floor 2, (70,18), below the closed master door (70,14), with the four shards of the gas tablet
-            using (GameRun run = new GameRun("save_below_master_door", new[] { MenuFlowTests.STARTED, READY, GAME_STATE, STATE, PIXEL_X, PIXEL_Y, drawing, door }))
+            using (GameRun run = new GameRun("save_below_master_door", new[] { MenuFlowTests.STARTED, READY, GAME_STATE, STATE, PIXEL_X, PIXEL_Y, hud, door }))
             {
                 MenuFlowTests.toMainMenu(run);
                 run.press("A");
@@ -247,8 +247,6 @@ namespace DralaTra.FlowTests
                 run.press("START");
                 run.enter("MainGame", 30);
                 run.waitFor(STATE, "NORMAL", 30);
-                run.waitFor(drawing, "True", 10);
-                run.waitFor(drawing, "False", 10);
 
                 walkTo(run, "Y", 16);
                 run.waitFor(door, "False", 30);
@@ -256,6 +254,7 @@ namespace DralaTra.FlowTests
                 walkTo(run, "X", 69);
                 walkTo(run, "Y", 6);
                 walkTo(run, "X", 70);
+                run.waitFor(hud, "400", 60);
                 run.waitFor(GAME_STATE, "ENDING", 120);
                 run.enter("EndCredits", 60);
                 string[] save = File.ReadAllLines(run.savePath);
