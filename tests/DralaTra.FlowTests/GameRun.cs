@@ -29,9 +29,7 @@ namespace DralaTra.FlowTests
         private int cursor;
         public string save_dir;
 
-        public GameRun(params string[] watch) : this(false, watch) { }
-
-        public GameRun(bool saved_slot, params string[] watch) : this(saved_slot ? SAVE_FILE : null, watch) { }
+        public GameRun(params string[] watch) : this(null, watch) { }
 
         /// <summary>
         /// Starts the game, with a save of data/ in the first slot if one is named.

@@ -111,7 +111,7 @@ namespace DralaTra.FlowTests
         [Fact]
         public void xOnASavedSlotAsksBeforeDeletingAndBReturnsToTheStartScreen()
         {
-            using (GameRun run = new GameRun(true, STARTED))
+            using (GameRun run = new GameRun(GameRun.SAVE_FILE, new[] { STARTED }))
             {
                 toMainMenu(run);
                 run.press("X");
@@ -137,7 +137,7 @@ namespace DralaTra.FlowTests
         [Fact]
         public void aOnASavedSlotLoadsIt()
         {
-            using (GameRun run = new GameRun(true, STARTED, "DralaTra.LoadingScene.gameReady", "DralaTra.MainGame.cur_state", GameRun.DUNGEON + "player.lives_left"))
+            using (GameRun run = new GameRun(GameRun.SAVE_FILE, new[] { STARTED, "DralaTra.LoadingScene.gameReady", "DralaTra.MainGame.cur_state", GameRun.DUNGEON + "player.lives_left" }))
             {
                 toMainMenu(run);
                 run.press("A");

@@ -184,8 +184,16 @@ namespace DralaTra.Tests
         public void walkTo(string button, int at)
         {
             bool across = button == "LEFT" || button == "RIGHT";
+            hold(button, () => (across ? dungeon.player.position_current.X : dungeon.player.position_current.Y) == at);
+        }
+
+        /// <summary>
+        /// Holds a button, frame after frame, until the condition holds.
+        /// </summary>
+        public void hold(string button, Func<bool> condition)
+        {
             step(() => VirtualPad.setButton(button, true));
-            waitFor(() => (across ? dungeon.player.position_current.X : dungeon.player.position_current.Y) == at);
+            waitFor(condition);
             step(() => VirtualPad.setButton(button, false));
         }
 

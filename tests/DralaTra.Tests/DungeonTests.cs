@@ -214,18 +214,13 @@ namespace DralaTra.Tests
             // the game's own floor 0: from the start (42,32) east to (59,32), south to the loose rock at (59,46), back
             // from the room's door (59,39) where the player comes again, then east along row 32 through rooms 4 to 31
             DungeonGame game = new DungeonGame();
-            Action<string, Func<Vector2, bool>> walk = (button, there) =>
+            Action<string, Func<Vector2, bool>> walk = (button, there) => game.hold(button, () =>
             {
-                game.step(() => VirtualPad.setButton(button, true));
-                game.waitFor(() =>
-                {
-                    Vector2 player = game.dungeon.player.position_current_vect, off = player - Camera.camera;
-                    Assert.True(Math.Abs(off.X) <= ScreenManager.ScreenCenter.X && Math.Abs(off.Y) <= ScreenManager.ScreenCenter.Y,
-                        "the player at " + player + " is out of the camera's view at " + Camera.camera);
-                    return there(player);
-                });
-                game.step(() => VirtualPad.setButton(button, false));
-            };
+                Vector2 player = game.dungeon.player.position_current_vect, off = player - Camera.camera;
+                Assert.True(Math.Abs(off.X) <= ScreenManager.ScreenCenter.X && Math.Abs(off.Y) <= ScreenManager.ScreenCenter.Y,
+                    "the player at " + player + " is out of the camera's view at " + Camera.camera);
+                return there(player);
+            });
             game.step(() => game.loadDungeon(DungeonGame.playerLine(42, 32, 0), null));
             walk("RIGHT", p => p.X >= 59 * 60);
             walk("DOWN", p => p.Y >= 46 * 60);

@@ -34,13 +34,8 @@ namespace DralaTra.Tests
                 Assert.True(at.X >= 0 && at.Y >= 0 && at.X < floor.floor_width && at.Y < floor.floor_height, "the boss left the floor at " + at);
                 return done();
             };
-            Action<string, int> walk = (button, at) =>
-            {
-                bool across = button == "LEFT" || button == "RIGHT";
-                game.step(() => VirtualPad.setButton(button, true));
-                game.waitFor(onTheFloor(() => (across ? game.dungeon.player.position_current.X : game.dungeon.player.position_current.Y) == at));
-                game.step(() => VirtualPad.setButton(button, false));
-            };
+            Action<string, int> walk = (button, at) => game.hold(button, onTheFloor(() =>
+                (button == "LEFT" || button == "RIGHT" ? game.dungeon.player.position_current.X : game.dungeon.player.position_current.Y) == at));
             game.step(() =>
             {
                 game.loadDungeon(DungeonGame.playerLine(98, 79, 1), null);

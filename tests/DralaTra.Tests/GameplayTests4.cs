@@ -232,12 +232,7 @@ namespace DralaTra.Tests
             DungeonGame game = new DungeonGame();
             GiantCrab crab = null;
             BoardPiece hole = null;
-            Action<string, Func<Vector2, bool>> walk = (button, there) =>
-            {
-                game.step(() => VirtualPad.setButton(button, true));
-                game.waitFor(() => there(game.dungeon.player.position_current_vect));
-                game.step(() => VirtualPad.setButton(button, false));
-            };
+            Action<string, Func<Vector2, bool>> walk = (button, there) => game.hold(button, () => there(game.dungeon.player.position_current_vect));
             game.step(() =>
             {
                 game.loadDungeon(DungeonGame.playerLine(152, 145, 2), null);
