@@ -250,6 +250,7 @@ namespace DorlaLin.ControlManager
 
                                 if ( controllers[i].IsConnected ) {
                                     controllers[i] = changeController(controllers[i]);
+                                    main_controller = controllers[i];
                                     OnMainControllerReconnect(this, EventArgs.Empty); 
                                 }
                                 else {
