@@ -72,6 +72,7 @@ namespace DorlaLin.SceneManager
             catch (Exception e)
             {
                 Console.Write(e.Message);
+                throw;
             }
 
             
@@ -230,6 +231,7 @@ namespace DorlaLin.SceneManager
             catch(Exception e)
             {
                 Console.Write(e.Message);
+                throw;
             }
         }
 
