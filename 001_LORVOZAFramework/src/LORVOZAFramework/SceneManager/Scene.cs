@@ -24,7 +24,10 @@ namespace DorlaLin.SceneManager
         public void startLoading()
         {
             if (loading_thread != null && loading_thread.IsAlive == false && has_loaded == false)
+            {
+                has_loaded = true;
                 loading_thread.Start();
+            }
         }
 
         protected Game game;
