@@ -60,8 +60,16 @@ namespace DorlaLin
             /// 1. Determine whether the angle is in degrees or radians.
             if ( degrees == true ) {
 
+                angle %= 360;
+                if ( angle < 0 )
+                    angle += 360;
+
                 return directions[(int)Math.Round((angle * 10), 0)].X;
             }
+
+            angle %= ( 2 * MathHelper.Pi );
+            if ( angle < 0 )
+                angle += ( 2 * MathHelper.Pi );
 
             return directions[(int)Math.Round((MathHelper.ToDegrees(angle) * 10), 0)].X;
         }
@@ -76,8 +84,16 @@ namespace DorlaLin
             /// 1. Determine whether the angle is in degrees or radians.
             if ( degrees == true ) {
 
+                angle %= 360;
+                if ( angle < 0 )
+                    angle += 360;
+
                 return directions[(int)Math.Round((angle * 10), 0)].Y;
             }
+
+            angle %= ( 2 * MathHelper.Pi );
+            if ( angle < 0 )
+                angle += ( 2 * MathHelper.Pi );
 
             return directions[(int)Math.Round((MathHelper.ToDegrees(angle) * 10), 0)].Y;
         }
@@ -112,7 +128,7 @@ namespace DorlaLin
         {
             return ( ( unit_position.X - unit2_position.X ) * ( unit_position.X - unit2_position.X ) +
                 ( unit_position.Y - unit2_position.Y ) * ( unit_position.Y - unit2_position.Y )
-                <= unit_radius * unit_radius + unit2_radius * unit2_radius );
+                <= ( unit_radius + unit2_radius ) * ( unit_radius + unit2_radius ) );
         }
 
         /// <summary>

@@ -26,6 +26,8 @@ namespace LORVOZAFramework.Tests
             Assert.Equal(up, LORVOZAMathHelper.directionByAngle(MathHelper.PiOver2 + MathHelper.TwoPi, false));
             Assert.Equal(0.5f, LORVOZAMathHelper.floatCos(60, true), 4);
             Assert.Equal(0.5f, LORVOZAMathHelper.floatSin(MathHelper.Pi / 6, false), 4);
+            Assert.Equal(0.5f, LORVOZAMathHelper.floatCos(-60, true), 4);
+            Assert.Equal(-0.5f, LORVOZAMathHelper.floatSin(-MathHelper.Pi / 6, false), 4);
         }
 
         [Fact]
@@ -34,7 +36,9 @@ namespace LORVOZAFramework.Tests
             Vector2 unit = new Vector2(0, 0);
             Vector2 near = new Vector2(3, 4);
             Vector2 far = new Vector2(6, 8);
+            Vector2 touching = new Vector2(0, 6);
             Assert.True(LORVOZAMathHelper.InKillZoneCircle(ref unit, 3, ref near, 4));
+            Assert.True(LORVOZAMathHelper.InKillZoneCircle(ref unit, 3, ref touching, 4));
             Assert.False(LORVOZAMathHelper.InKillZoneCircle(ref unit, 3, ref far, 4));
 
             Vector2 a = new Vector2(0, 0), b = new Vector2(10, 0), c = new Vector2(0, 10);
