@@ -152,7 +152,7 @@ namespace DorlaLin.ControlManager {
                  // If not connected, we cannot find the profile
                 if (gamer_profile != null)
                     return gamer_profile;
-                if(IsConnected) {// Else we can just assign and return
+                if(IsConnected && SignedInGamer.SignedInGamers[controller_index] != null) {// Else we can just assign and return
                     gamer_profile = SignedInGamer.SignedInGamers[controller_index].GetProfile();
                     gamer_zone = gamer_profile.GamerZone;
                     return gamer_profile;
@@ -166,7 +166,7 @@ namespace DorlaLin.ControlManager {
                 if (gamer_privileges != null)
                     return gamer_privileges;
                 // Else we can just assign and return
-                if (is_connected) {
+                if (is_connected && SignedInGamer.SignedInGamers[controller_index] != null) {
                     gamer_privileges = SignedInGamer.SignedInGamers[controller_index].Privileges;
                     return gamer_privileges;
                 }
