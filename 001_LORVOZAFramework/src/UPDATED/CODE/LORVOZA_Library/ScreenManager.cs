@@ -195,7 +195,7 @@ namespace DorlaLin.Graphics {
         private void setupScreenClip() {
             int x_extra = screen_display.Width - screen_perfered.Width;
             int y_extra = screen_display.Height - screen_perfered.Height;
-            if (y_extra >= x_extra)
+            if ((float)screen_display.Height / (float)screen_perfered.Height >= (float)screen_display.Width / (float)screen_perfered.Width)
                 screen_scale_clip = (float)screen_display.Height / (float)screen_perfered.Height;
             else
                 screen_scale_clip = (float)screen_display.Width / (float)screen_perfered.Width;
@@ -209,7 +209,7 @@ namespace DorlaLin.Graphics {
         private void setupScreenLetterBox() {
             int x_extra = screen_display.Width - screen_perfered.Width;
             int y_extra = screen_display.Height - screen_perfered.Height;
-            if (y_extra <= x_extra)
+            if ((float)screen_display.Height / (float)screen_perfered.Height <= (float)screen_display.Width / (float)screen_perfered.Width)
                 screen_scale_letterbox = (float)screen_display.Height / (float)screen_perfered.Height;
             else
                 screen_scale_letterbox = (float)screen_display.Width / (float)screen_perfered.Width;
