@@ -30,6 +30,10 @@ static class Textures
             int numbers = 0;
             while (numbers < words.Length - 1 && int.TryParse(words[words.Length - 1 - numbers], out _))
                 numbers++;
+            if (numbers > 6)
+                numbers = 6;
+            else if (numbers > 2 && numbers < 6)
+                numbers = 2;
             if (numbers != 2 && numbers != 6)
                 throw new FormatException(list_file + ": expected 'name width height [r g b a]': " + line);
 
