@@ -323,7 +323,7 @@ namespace DralaTra
             {
                 floor.id_board_piece[this.position_current.X, this.position_current.Y] = -1;
             }
-            if (this.bp_state == BP_STATE.DEAD && this.bp_state == BP_STATE.DYING)
+            if (this.bp_state == BP_STATE.DEAD || this.bp_state == BP_STATE.DYING)
             {
                 return;
             }
