@@ -96,7 +96,7 @@ namespace DralaTra
                 }
                 final_string += "\n";
             }
-            text.Remove(text.Length - 2);
+            final_string = final_string.Remove(final_string.Length - 2);
             text_position.X = (text_box.Width - longest_line) / 2 + text_box.X;
             text = final_string;
 

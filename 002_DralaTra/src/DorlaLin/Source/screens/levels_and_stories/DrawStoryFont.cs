@@ -81,7 +81,7 @@ namespace DralaTra.Menus
                 }
                 temp += "\n";
             }
-            text.Remove(text.Length - 2);
+            temp = temp.Remove(temp.Length - 2);
             position.X = ((text_box.Width - x_max) / 2 + text_box.X);
             text = temp;
         }

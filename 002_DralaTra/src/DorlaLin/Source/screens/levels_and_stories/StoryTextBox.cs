@@ -62,7 +62,7 @@ namespace DralaTra.Menus
                 }
                 temp += "\n";
             }
-            text.Remove(text.Length - 2);
+            temp = temp.Remove(temp.Length - 2);
             text = temp;
             cur_text = "";
         }
