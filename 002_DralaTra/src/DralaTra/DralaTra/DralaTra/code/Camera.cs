@@ -444,6 +444,7 @@ namespace DralaTra{
             prev_room = cur_room;
             cur_floor.prev_room = prev_room;
             cur_floor.cur_room = cur_room;
+            room = cur_floor.rooms[cur_room];
             cur_floor.current_room = room;
         }
 
