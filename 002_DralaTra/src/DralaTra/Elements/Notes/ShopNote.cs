@@ -141,7 +141,7 @@ namespace DralaTra
 				text += "\n";
 			}
 			
-			font.text.Remove(font.text.Length - 2);
+			text = text.Remove(text.Length - 2);
 			font.text = text;
 		}
 		/// <summary>
