@@ -29,6 +29,7 @@ namespace DralaTra.Events
 		public override void onActivate(GameTime game_time, Point position, Room room, Color activating_color)
 		{
 			room_ref = room;
+			left_room = false;
 			Active = true;
 			dialog.startDialogue();
 		}
