@@ -45,6 +45,7 @@ namespace DralaTra
 			this.sprite_key = key;
 			this.origins = origins;
 			this.looping = looping;
+			this.fps = fps;
 			this.current_frame = current_frame;
 			this.scale = scale;
 			this.rotation = rotation;
