@@ -533,7 +533,9 @@ namespace DralaTra
         public bool moveGasBall(Point cell)
         {
             Floor floor = getCurrentFloor();
-            return !blocked(floor, cell) || floor.floor_look[cell.X, cell.Y].type != FLOOR_LOOK.WALL && floor.id_board_piece[cell.X, cell.Y] != Floor.NULL_ID;
+            if (cell.X < 0 || cell.Y < 0 || cell.X >= floor.floor_width || cell.Y >= floor.floor_height)
+                return false;
+            return !blocked(floor, cell) || floor.floor_look[cell.X, cell.Y] != null && floor.floor_look[cell.X, cell.Y].type != FLOOR_LOOK.WALL && floor.id_board_piece[cell.X, cell.Y] != Floor.NULL_ID;
         }
 
         /// <summary>
