@@ -342,7 +342,7 @@ namespace DralaTra.BoardPieces
             {
                 Vector2 check = turret;
                 check += (diff * i);
-                if (!dungeon.sight_blocked(LORVOZAMathHelper.quickRound(check.X), LORVOZAMathHelper.quickRound(check.Y)))
+                if (dungeon.sight_blocked(LORVOZAMathHelper.quickRound(check.X), LORVOZAMathHelper.quickRound(check.Y)))
                 {
                     return false;
                 }

@@ -353,7 +353,7 @@ namespace DralaTra.BoardPieces
                 temp = world_door;
                 temp += (dir * i);
 
-                if (dungeon.sight_blocked(LORVOZAMathHelper.quickRound(temp.X), LORVOZAMathHelper.quickRound(temp.Y)) == false)
+                if (dungeon.sight_blocked(LORVOZAMathHelper.quickRound(temp.X), LORVOZAMathHelper.quickRound(temp.Y)) == true)
                 {
                     return false;
                 }
