@@ -60,6 +60,7 @@ namespace DralaTra.BoardPieces
 
             if (!astar_thread.IsAlive)
             {
+                astar_thread = new Thread(astar_thread_start);
                 astar_thread.Start();
             }
         }
@@ -163,6 +164,7 @@ namespace DralaTra.BoardPieces
                     }
                 }
 
+                open_list.Remove(q);
                 closed_list.Add(q);
                 if (q.position == objective)
                 {
