@@ -45,6 +45,28 @@ namespace DralaTra.Tests
         }
 
         [Fact]
+        public void aTorchBurnsUpToAThirdLongerWithTheGreenToken()
+        {
+            Level torch = Level.plain();
+            torch.item = new string[] { ".........", ".........", ".........", "....c....", ".........", ".........", "........." };
+            DungeonGame game = new DungeonGame();
+            game.step(() =>
+            {
+                game.loadDungeon(DungeonGame.playerLine(2, 3, 0), new Level[] { torch, Level.plain(), Level.plain() });
+                game.dungeon.player.collected_token_green = true;
+                game.dungeon.player.torch_time_left = Player.torch_length;
+                VirtualPad.setButton("RIGHT", true);
+            });
+            game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.NOTE);
+            game.step(() => VirtualPad.setButton("RIGHT", false));
+            game.press("A");
+            game.waitFor(() => game.dungeon.gameState == DUNGEON_STATE.NORMAL);
+            game.wait(2);
+            game.step(() => Assert.True(game.dungeon.player.torch_time_left > Player.torch_length));
+            game.run();
+        }
+
+        [Fact]
         public void theIceBlastFreezesABreakableWallAndDynamiteShattersIt()
         {
             // a breakable wall at (5,3), right of the player

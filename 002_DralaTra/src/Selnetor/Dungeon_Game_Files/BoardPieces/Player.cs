@@ -711,7 +711,7 @@ namespace DralaTra.BoardPieces
         {
             #region Always Update
 
-            torch_time_left = MathHelper.Clamp((float)(torch_time_left - game_time.ElapsedGameTime.TotalSeconds), 0, (float)torch_length);
+            torch_time_left = MathHelper.Clamp((float)(torch_time_left - game_time.ElapsedGameTime.TotalSeconds), 0, (float)maxTorchTime);
 
             speed = 2.75f + speedBoost();
             if (on_oil)
@@ -1554,6 +1554,9 @@ namespace DralaTra.BoardPieces
                          draw_death.sprite = SpriteHolder.DeathFire((DIRECTION)((int)moving_direction / 2));
                          Game1.music_player.playSound("DeathFire");
 
+                         break;
+                     default:
+                         draw_death.sprite = SpriteHolder.DeathNormal((DIRECTION)((int)moving_direction / 2));
                          break;
                  }
 
