@@ -169,6 +169,7 @@ namespace DralaTra.Events
 					{
 						Game1.music_player.changeSong("PreBoss", 0);
 					}
+					room_ref.ModifyELevels = temp;
 					return boss.bossDead();
 				case STATE.UNLOCK:
 					temp = -6f;
