@@ -54,6 +54,9 @@ namespace DralaTra.Traps
 
                 active = true;
             }else{
+                if(active && dungeon.player.controller.Vibrating){
+                    dungeon.player.controller.setVibration(0,0);
+                }
                 active = false;
             }
 
