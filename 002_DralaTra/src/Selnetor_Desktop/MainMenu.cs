@@ -305,10 +305,10 @@ namespace DralaTra
                 }
                 setupSaveSlots();
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                System.Threading.Thread.Sleep(100);
-                loadSaveFiles();
+                Console.WriteLine(e.Message);
+                this.disconnected = true;
             }
         }
 
