@@ -188,9 +188,10 @@ namespace DralaTra
             {
                 if (activate_on <= 0)
                 {
-                    if(ticking.IsPlaying)
+                    if(!ticking.IsDisposed && ticking.IsPlaying)
                         ticking.Stop(AudioStopOptions.Immediate);
-                    ticking.Dispose();
+                    if(!ticking.IsDisposed)
+                        ticking.Dispose();
 
                     active = true;
                     explosion.sprite.update(game_time);
