@@ -61,7 +61,7 @@ namespace DralaTra.BoardPieces {
 
             position_current.X += directions[(int)facing].X;
             position_current.Y += directions[(int)facing].Y;
-            l = position_current;
+            home_position = position_current;
 
             id_location[position_current.X, position_current.Y] = id;
 

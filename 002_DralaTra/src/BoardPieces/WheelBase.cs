@@ -84,7 +84,7 @@ namespace DralaTra.BoardPieces
 
         private void addWheel()
         {
-            wheels[cur_ball].activate(l);
+            wheels[cur_ball].activate(home_position);
             cur_ball = (cur_ball + 1) % wheels.Length;
         }
 

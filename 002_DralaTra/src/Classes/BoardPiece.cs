@@ -22,12 +22,12 @@ namespace DralaTra
         public bool block_vision;
         private bool impassable;
         protected BP_STATE bp_state;
-        protected bool k;
+        protected bool is_moving;
         public Point position_current;
         public Point position_next;
         public Point position_prev;
         public float position_lerp;
-        protected Point l;
+        protected Point home_position;
         public Vector2 world_position;
         protected float speed;
         public DIRECTION moving_direction;
@@ -147,7 +147,7 @@ namespace DralaTra
         {
             get
             {
-                return this.k;
+                return this.is_moving;
             }
         }
         public float Speed
@@ -159,7 +159,7 @@ namespace DralaTra
         }
         public bool dont_draw;
         public AudioEmitter emitter;
-        protected Vector2 m;
+        protected Vector2 kill_zone_center;
         private Cue cue_shatter;
         private Point temp_pnt;
         public BoardPiece(bool destroyable, bool freezable, float frozen_scale, bool impassable, Point position, Dungeon dungeon, int id, int floor, int gold_amount)
@@ -175,13 +175,13 @@ namespace DralaTra
             this.dungeon = dungeon;
             this.destroyable = destroyable;
             this.position_current = position;
-            this.l = position;
+            this.home_position = position;
             this.id = id;
             this.floor = floor;
             this.bp_state = BP_STATE.ALIVE;
             this.kill_zone_box = new Rectangle(0, 0, 75, 75);
             this.kill_zone_origin = new Point(-30, -30);
-            this.m = default(Vector2);
+            this.kill_zone_center = default(Vector2);
             this.temp_pnt = Point.Zero;
             this.bp_radius = 30f;
             this.emitter = new AudioEmitter();
@@ -296,16 +296,16 @@ namespace DralaTra
         {
             if (this.position_next != Point.Zero)
             {
-                this.m.X = MathHelper.Lerp((float)this.position_prev.X, (float)this.position_next.X, this.position_lerp) * 60f;
-                this.m.Y = MathHelper.Lerp((float)this.position_prev.Y, (float)this.position_next.Y, this.position_lerp) * 60f;
+                this.kill_zone_center.X = MathHelper.Lerp((float)this.position_prev.X, (float)this.position_next.X, this.position_lerp) * 60f;
+                this.kill_zone_center.Y = MathHelper.Lerp((float)this.position_prev.Y, (float)this.position_next.Y, this.position_lerp) * 60f;
             }
             else
             {
-                this.m.X = (float)(this.position_current.X * 60);
-                this.m.Y = (float)(this.position_current.Y * 60);
+                this.kill_zone_center.X = (float)(this.position_current.X * 60);
+                this.kill_zone_center.Y = (float)(this.position_current.Y * 60);
             }
-            this.kill_zone_box.X = (int)this.m.X - this.kill_zone_box.Width / 2;
-            this.kill_zone_box.Y = (int)this.m.Y - this.kill_zone_box.Height / 2;
+            this.kill_zone_box.X = (int)this.kill_zone_center.X - this.kill_zone_box.Width / 2;
+            this.kill_zone_box.Y = (int)this.kill_zone_center.Y - this.kill_zone_box.Height / 2;
         }
 
         public virtual void onRoomEnter(Room room)
@@ -315,7 +315,7 @@ namespace DralaTra
             {
                 floor.walls[this.frozen_spot.X, this.frozen_spot.Y] = this.impassable;
             }
-            if (this.k)
+            if (this.is_moving)
             {
                 floor.id_board_piece[this.position_next.X, this.position_next.Y] = -1;
             }
@@ -328,10 +328,10 @@ namespace DralaTra
                 return;
             }
             this.bp_state = BP_STATE.ALIVE;
-            floor.id_board_piece[this.l.X, this.l.Y] = this.id;
-            this.position_current = this.l;
-            this.kill_zone_box.X = this.l.X * 60 - this.kill_zone_box.Width / 2;
-            this.kill_zone_box.Y = this.l.Y * 60 - this.kill_zone_box.Height / 2;
+            floor.id_board_piece[this.home_position.X, this.home_position.Y] = this.id;
+            this.position_current = this.home_position;
+            this.kill_zone_box.X = this.home_position.X * 60 - this.kill_zone_box.Width / 2;
+            this.kill_zone_box.Y = this.home_position.Y * 60 - this.kill_zone_box.Height / 2;
             this.position_lerp = 0f;
             this.position_next = Point.Zero;
             this.position_prev = Point.Zero;
@@ -428,7 +428,7 @@ namespace DralaTra
         {
             if (this.position_next != Point.Zero)
             {
-                this.k = true;
+                this.is_moving = true;
                 this.position_lerp += (float)game_time.ElapsedGameTime.TotalSeconds * this.speed;
                 if (this.position_lerp >= 0.5f)
                 {
@@ -450,7 +450,7 @@ namespace DralaTra
             else
             {
                 this.position_lerp = 0f;
-                this.k = false;
+                this.is_moving = false;
             }
         }
         public virtual bool updateDying(GameTime game_time)

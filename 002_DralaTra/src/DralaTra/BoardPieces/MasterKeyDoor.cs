@@ -72,7 +72,7 @@ namespace DralaTra.BoardPieces
             key_placed.sprite = SpriteHolder.doorPiece(dungeon_type, key_type);
 
             position_current.Y++;
-            l = position_current;
+            home_position = position_current;
             id_location[position_current.X, position_current.Y] = id;
 
 

@@ -163,16 +163,16 @@ namespace DralaTra.BoardPieces
 
             dungeon.floors[floor].walls[position_current.X, position_current.Y] = true;
 
-            m = convertGametoWorld(spot_position_prev, spot_position_current, spot_position_next, position_lerp);
+            kill_zone_center = convertGametoWorld(spot_position_prev, spot_position_current, spot_position_next, position_lerp);
             
-            m.X += 30;
-            m.Y += 30;
+            kill_zone_center.X += 30;
+            kill_zone_center.Y += 30;
 
             if (InKillZoneCircle(ref world_position, 200.0f, ref dungeon.player.position_current_vect))
             {
                 player_near = true;
                 speed = 2.25f + dungeon.player.difficultyValue * 2.0f;
-                if (InKillZoneCircle(ref m, 70.0f, ref dungeon.player.position_current_vect))
+                if (InKillZoneCircle(ref kill_zone_center, 70.0f, ref dungeon.player.position_current_vect))
                 {
                     dungeon.player.onDeath(Player.death_by_spotlight);
                 }

@@ -79,7 +79,7 @@ namespace DralaTra.BoardPieces
                 }
             }
 
-            position_current = l;
+            position_current = home_position;
 
             for (int y = position_current.Y - 1; y <= position_current.Y + 1; y++)
             {

@@ -86,8 +86,8 @@ namespace DralaTra.BoardPieces
 			player_pos.X = dungeon.player.position_current.X;
 			player_pos.Y = dungeon.player.position_current.Y;
 			
-			spin_pos.X = l.X;
-			spin_pos.Y = l.Y;
+			spin_pos.X = home_position.X;
+			spin_pos.Y = home_position.Y;
 
 			distance = Vector2.Distance(player_pos, spin_pos);
 
@@ -286,10 +286,10 @@ namespace DralaTra.BoardPieces
                     }
                 }
 			}
-            else if(l != position_current)
+            else if(home_position != position_current)
             {
                 bool move_success = false;
-                Point dir = new Point(l.X - position_current.X, l.Y - position_current.Y);
+                Point dir = new Point(home_position.X - position_current.X, home_position.Y - position_current.Y);
 
                 if (Math.Abs(dir.X) > Math.Abs(dir.Y))
                 {

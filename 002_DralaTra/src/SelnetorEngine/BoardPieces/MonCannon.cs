@@ -110,7 +110,7 @@ namespace DralaTra.BoardPieces
         private void addCannonBall()
         {
             Camera.current_room.tremor_value = Camera.current_room.tremor_value + 20;
-            cannon_balls[cur_ball].activate(l);
+            cannon_balls[cur_ball].activate(home_position);
             cur_ball = (cur_ball + 1) % cannon_balls.Length;
         }
 

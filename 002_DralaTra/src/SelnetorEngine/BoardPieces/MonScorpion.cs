@@ -87,7 +87,7 @@ namespace DralaTra.BoardPieces
                         speed = 0;
                         ps_wait_time = ps_wait_time_max;
                         state = SCORPION_STATE.NEW_DIR;
-                        k = false;
+                        is_moving = false;
                     }
                     break;
                 case SCORPION_STATE.NEW_DIR:
@@ -114,23 +114,23 @@ namespace DralaTra.BoardPieces
 
                         if (checkWalls(moving_direction) == true)
                         {
-                            k = dungeon.moveBoardPiece(
+                            is_moving = dungeon.moveBoardPiece(
                                                  this,
                                                  directions[(int)moving_direction],
                                                  false);
                         }
                         else
-                            k = false;
-                    } while (newDir_tyr_count <= 10 && k == false);
+                            is_moving = false;
+                    } while (newDir_tyr_count <= 10 && is_moving == false);
                     foot_step_timer = foot_step_max;
                     break;
                 case SCORPION_STATE.MOVE:
                     base.speed = MathHelper.Clamp(base.speed + (float)game_time.ElapsedGameTime.TotalSeconds, 0.0f, 1.5f + dungeon.player.difficultyValue * 2);
-                    if (k == false)
+                    if (is_moving == false)
                         state = SCORPION_STATE.PAUSED;
 
                     foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
-                    if(foot_step_timer < 0 && k)
+                    if(foot_step_timer < 0 && is_moving)
                     {
                         foot_step_timer += foot_step_max;
                         emitter.Position = new Vector3(world_position, 0);
@@ -152,22 +152,22 @@ namespace DralaTra.BoardPieces
 
                         if(checkWalls(moving_direction) == true)
                         {
-                            if (k == false)
+                            if (is_moving == false)
                             {
-                                k = dungeon.moveBoardPiece(
+                                is_moving = dungeon.moveBoardPiece(
                                                  this,
                                                  directions[(int)moving_direction],
                                                  false);
                             }
                         }
                         else
-                            k = false;
+                            is_moving = false;
                     }
                     break;
                 case SCORPION_STATE.CHARGE:
                     base.speed = MathHelper.Clamp(base.speed + (float)(game_time.ElapsedGameTime.TotalSeconds) *
                         (2.0f + dungeon.player.difficultyValue * 2.0f), 0.0f, 3.5f);
-                    if (k == false)
+                    if (is_moving == false)
                     {
                         cue_chomp = Game1.music_player.getSound(cn_chomp);
                         emitter.Position = new Vector3(world_position, 0);
@@ -178,7 +178,7 @@ namespace DralaTra.BoardPieces
                     }
 
                     foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
-                    if (foot_step_timer < 0 && k)
+                    if (foot_step_timer < 0 && is_moving)
                     {
                         foot_step_timer += foot_step_max;
                         dungeon.particle_engine.addLightDustParticle(world_position, Vector2.Zero, false);
@@ -339,15 +339,15 @@ namespace DralaTra.BoardPieces
                     temp_direction.Y += directions[(int)moving_direction].Y * 2;
                     if (checkWalls(moving_direction) == true)
                     {
-                        k = dungeon.moveBoardPiece(
+                        is_moving = dungeon.moveBoardPiece(
                                              this,
                                              directions[(int)moving_direction],
                                              false);
                     }
                     else
-                        k = false;
+                        is_moving = false;
 
-                    if (k == false)
+                    if (is_moving == false)
                         state = SCORPION_STATE.PAUSED;
                 }
             }
@@ -359,15 +359,15 @@ namespace DralaTra.BoardPieces
                 temp_direction.Y += directions[(int)moving_direction].Y * 2;
                 if (checkWalls(moving_direction) == true)
                 {
-                    k = dungeon.moveBoardPiece(
+                    is_moving = dungeon.moveBoardPiece(
                                          this,
                                          directions[(int)moving_direction],
                                          false);
                 }
                 else
-                    k = false;
+                    is_moving = false;
 
-                if (k == false)
+                if (is_moving == false)
                 {
                     cs_closing.sprite.startSprite(0);
                     state = SCORPION_STATE.STOP_CHARGING;

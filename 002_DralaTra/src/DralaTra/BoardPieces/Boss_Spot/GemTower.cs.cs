@@ -62,8 +62,8 @@ namespace DralaTra.BoardPieces.Boss_Spot
             spot_torch.sprite.Scale = 4.0f;
 
             world_position = Camera.WorldPosition(Point.Zero, position, Point.Zero, 0f);
-            m = world_position;
-            m = m + spotlight_position[health_req];
+            kill_zone_center = world_position;
+            kill_zone_center = kill_zone_center + spotlight_position[health_req];
         }
 
         public override void onRoomEnter(Room room)
@@ -152,7 +152,7 @@ namespace DralaTra.BoardPieces.Boss_Spot
             }
             else
             {
-                if (InKillZoneCircle(ref m, 70.0f, ref dungeon.player.position_current_vect))
+                if (InKillZoneCircle(ref kill_zone_center, 70.0f, ref dungeon.player.position_current_vect))
                 {
                     dungeon.player.onDeath(5);
                 }
@@ -230,7 +230,7 @@ namespace DralaTra.BoardPieces.Boss_Spot
             if (!turn_spot_off)
             {
                 spot.sprite.rotation += 180 * (float)game_time.ElapsedGameTime.TotalSeconds;
-                spot.draw_position = Camera.worldToScreenPosition(m);
+                spot.draw_position = Camera.worldToScreenPosition(kill_zone_center);
                 layer.Add(spot);
                 spot_torch.draw_position = spot.draw_position;
                 dungeon.layer_torch.Add(spot_torch);

@@ -50,7 +50,7 @@ namespace DralaTra.BoardPieces
         public override void update(GameTime game_time)
         {
             world_position = Camera.WorldPosition(position_prev, position_current, position_next, position_lerp);
-            if (k)
+            if (is_moving)
             {
                 Camera.current_room.tremor_value += 5.0;
             }
@@ -60,11 +60,11 @@ namespace DralaTra.BoardPieces
             }
             if (InKillZoneCircle(ref world_position, see_selnetor_radius, ref dungeon.player.position_current_vect))
             {
-                if (!k)
+                if (!is_moving)
                 {
                     move(game_time);
                 }
-                if (k)
+                if (is_moving)
                 {
                     foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
                     if (foot_step_timer < 0)
@@ -213,7 +213,7 @@ namespace DralaTra.BoardPieces
             {
                 draw_normal.sprite.startSprite();
             }
-            k = false;
+            is_moving = false;
             base.onRoomEnter(room);
             world_position.X = position_current.X * 60;
             world_position.Y = position_current.Y * 60;
@@ -282,7 +282,7 @@ namespace DralaTra.BoardPieces
                 dust_cloud.draw_position = Camera.DrawPosition(Point.Zero, base_position, Point.Zero, 0);
                 dungeon.layer_explosion.Add(dust_cloud);
             }
-            if (k)
+            if (is_moving)
             {
                 draw_data.sprite.update(game_time);
             }

@@ -49,7 +49,7 @@ namespace DralaTra.BoardPieces
         {
             world_position = Camera.WorldPosition(this.position_prev, this.position_current, this.position_next, this.position_lerp);
 
-            if (k == true)
+            if (is_moving == true)
                 Camera.current_room.tremor_value += 5;
 
             //Kill the play if close enough
@@ -60,10 +60,10 @@ namespace DralaTra.BoardPieces
 
             if (InKillZoneCircle(ref world_position, see_selnetor_radius, ref dungeon.player.position_current_vect))
             {
-                if (k == false)
+                if (is_moving == false)
                     move(game_time);
 
-                if (k == true)
+                if (is_moving == true)
                 {
                     foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
                     if (foot_step_timer < 0)
@@ -198,7 +198,7 @@ namespace DralaTra.BoardPieces
             if (draw_normal.sprite != null)
                 draw_normal.sprite.startSprite();
 
-            k = false;
+            is_moving = false;
 
             base.onRoomEnter(room);
 
@@ -289,7 +289,7 @@ namespace DralaTra.BoardPieces
 
         public override void draw(List<DrawData> layer, GameTime game_time)
         {
-            if (k == true)
+            if (is_moving == true)
                 draw_data.sprite.update(game_time);
 
             //find layering thing and draw

@@ -65,7 +65,7 @@ namespace DralaTra.BoardPieces
 
         public override void update(GameTime game_time)
         {
-            k = false;
+            is_moving = false;
             if (state != STATE2.BABY)
             {
                 foreach (BoardPiece piece in crabs)
@@ -137,7 +137,7 @@ namespace DralaTra.BoardPieces
                     }
                     break;
             }
-            if (k)
+            if (is_moving)
             {
                 this.foot_step_timer -= game_time.ElapsedGameTime.TotalSeconds;
                 if (this.foot_step_timer < 0.0)
@@ -160,7 +160,7 @@ namespace DralaTra.BoardPieces
             {
                 return;
             }
-            this.k = true;
+            this.is_moving = true;
             this.direction_vector.Normalize();
             this.world_position += this.direction_vector * this.speed * (float)game_time.ElapsedGameTime.TotalSeconds * 60;
         }
