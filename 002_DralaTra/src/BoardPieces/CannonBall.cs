@@ -131,7 +131,7 @@ namespace DralaTra.BoardPieces {
 
                 //seek out player check.
                 if (InKillZoneCircle(ref world_position, 37, ref dungeon.player.position_current_vect)) {
-                    dungeon.player.onDeath(0);
+                    dungeon.player.onDeath(Player.death_by_cannon);
                     onDeath(4);
                 } else {
                     Floor f = dungeon.getCurrentFloor();

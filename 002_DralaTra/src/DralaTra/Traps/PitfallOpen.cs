@@ -350,7 +350,7 @@ namespace DralaTra.Traps {
 								PitfallOpen.on_pitfall = true;
 								this.moving_dir = (DIRECTION_8)((int)this.slip_direction[i] * 2);
 								this.dungeon.player.moving_direction = this.moving_dir;
-								this.dungeon.player.onDeath(32);
+								this.dungeon.player.onDeath(Player.death_by_trap_open_pitfall);
 							}
 
 						}

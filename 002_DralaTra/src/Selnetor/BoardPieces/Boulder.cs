@@ -180,7 +180,7 @@ namespace DralaTra.BoardPieces
                     {
                         SpriteHolder.boulder_rolling.layer = 10f;
                         SpriteHolder.boulder.layer = 10f;
-                        dungeon.player.onDeath(18);
+                        dungeon.player.onDeath(Player.death_by_boulder);
                     }
 
                     #region Wall Detection

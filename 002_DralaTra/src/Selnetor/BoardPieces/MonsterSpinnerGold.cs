@@ -119,7 +119,7 @@ namespace DralaTra.BoardPieces
 
             if (playerOnTop())
             {
-                dungeon.player.onDeath(3);
+                dungeon.player.onDeath(Player.death_by_gold_spinner);
             }
 
 			emitter.Position = new Vector3(world_position, 1f);

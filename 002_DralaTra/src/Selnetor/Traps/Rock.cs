@@ -72,7 +72,7 @@ namespace DralaTra.Traps
 
 
             if(deadly && dungeon.player.position_current == position){
-                dungeon.player.onDeath(21);
+                dungeon.player.onDeath(BoardPieces.Player.death_by_trap_falling_position);
                 has_ben_hit = true;
             }
         }

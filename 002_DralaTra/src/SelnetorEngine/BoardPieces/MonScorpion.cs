@@ -203,7 +203,7 @@ namespace DralaTra.BoardPieces
 
             if (InKillZoneCircle(ref world_position, 45, ref dungeon.player.position_current_vect) == true)
             {
-                dungeon.player.onDeath(17);
+                dungeon.player.onDeath(Player.death_by_scorpian);
             }
 
             // Can I see the player?

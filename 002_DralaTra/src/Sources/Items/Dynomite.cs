@@ -265,7 +265,7 @@ namespace DralaTra
 
             if(InKillZoneCircle(ref dungeon.player.position_current_vect, 30f, world_position))
             {
-                dungeon.player.onDeath(15);
+                dungeon.player.onDeath(BoardPieces.Player.death_by_dynamite);
             }
 
         }

@@ -219,7 +219,7 @@ namespace DralaTra.BoardPieces
                                     }
                                     else
                                     {
-                                        dungeon.player.onDeath(18);
+                                        dungeon.player.onDeath(Player.death_by_boulder);
                                     }
                                     break;
                                 case type_hat_life:

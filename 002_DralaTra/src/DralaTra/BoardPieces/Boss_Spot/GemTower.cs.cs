@@ -154,7 +154,7 @@ namespace DralaTra.BoardPieces.Boss_Spot
             {
                 if (InKillZoneCircle(ref kill_zone_center, 70.0f, ref dungeon.player.position_current_vect))
                 {
-                    dungeon.player.onDeath(5);
+                    dungeon.player.onDeath(BoardPieces.Player.death_by_spotlight);
                 }
             }
         }

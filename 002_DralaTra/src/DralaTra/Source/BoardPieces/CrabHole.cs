@@ -56,7 +56,7 @@ namespace DralaTra.BoardPieces
             }
             if (InKillZoneCircle(ref world_position, 45, ref dungeon.player.position_current_vect))
             {
-                dungeon.player.onDeath(16);
+                dungeon.player.onDeath(Player.death_by_large_crab);
             }
             if (InKillZoneCircle(ref world_position, see_selnetor_radius, ref dungeon.player.position_current_vect))
             {

@@ -429,7 +429,7 @@ namespace DralaTra.Traps
                     if (playerInKillZone(ref kill_spot[i], ref dungeon.player.position_current_vect))
                     {
                         if (dungeon.player.isAlive)
-                            dungeon.player.onDeath(31);
+                            dungeon.player.onDeath(BoardPieces.Player.death_by_trap_pitfall);
                        this.has_ben_hit = true;
                         
                     }

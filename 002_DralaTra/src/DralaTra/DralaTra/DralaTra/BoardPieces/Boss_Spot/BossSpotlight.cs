@@ -420,7 +420,7 @@ namespace DralaTra.BoardPieces.Boss_Spot
             {
                 if (this.InKillZoneCircle(ref this.spotlight_pos, 70, ref dungeon.player.position_current_vect))
                 {
-                    dungeon.player.onDeath(5);
+                    dungeon.player.onDeath(BoardPieces.Player.death_by_spotlight);
                 }
             }
             #endregion

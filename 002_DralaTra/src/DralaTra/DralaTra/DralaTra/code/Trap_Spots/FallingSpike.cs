@@ -189,7 +189,7 @@ namespace DralaTra.Traps
 
                         spike.sprite.startSprite(1);
                         if (InKillZoneCircle(ref world_position, 45, ref dungeon.player.position_current_vect))
-                            dungeon.player.onDeath(20);
+                            dungeon.player.onDeath(Player.death_by_trap_falling_timed);
                     }
                     break;
                 case STATE.BREAKING:

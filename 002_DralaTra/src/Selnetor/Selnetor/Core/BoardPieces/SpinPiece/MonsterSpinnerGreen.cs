@@ -118,7 +118,7 @@ namespace DralaTra.BoardPieces
             Camera.current_room.tremor_value += 2;
 
             if (playerOnTop())
-                dungeon.player.onDeath(2);
+                dungeon.player.onDeath(Player.death_by_green_spinner);
 
             emitter.Position = new Vector3(world_position, 1);
             spinning_sound.Apply3D(dungeon.player.listener, emitter);

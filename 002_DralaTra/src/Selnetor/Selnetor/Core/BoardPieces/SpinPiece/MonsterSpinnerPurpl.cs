@@ -131,7 +131,7 @@ namespace DralaTra.BoardPieces
             spinning_sound.SetVariable(spin_var, speed);
 
             if (playerOnTop())
-                dungeon.player.onDeath(1);
+                dungeon.player.onDeath(Player.death_by_purple_spinner);
 
             base.update(game_time);
         }
