@@ -193,8 +193,6 @@ namespace DorlaLin.Graphics {
 
         #region ScreenSetup
         private void setupScreenClip() {
-            int x_extra = screen_display.Width - screen_perfered.Width;
-            int y_extra = screen_display.Height - screen_perfered.Height;
             if ((float)screen_display.Height / (float)screen_perfered.Height >= (float)screen_display.Width / (float)screen_perfered.Width)
                 screen_scale_clip = (float)screen_display.Height / (float)screen_perfered.Height;
             else
@@ -207,8 +205,6 @@ namespace DorlaLin.Graphics {
         }
 
         private void setupScreenLetterBox() {
-            int x_extra = screen_display.Width - screen_perfered.Width;
-            int y_extra = screen_display.Height - screen_perfered.Height;
             if ((float)screen_display.Height / (float)screen_perfered.Height <= (float)screen_display.Width / (float)screen_perfered.Width)
                 screen_scale_letterbox = (float)screen_display.Height / (float)screen_perfered.Height;
             else
