@@ -12,9 +12,6 @@ namespace DralaTra.Tests
     /// </summary>
     public class GameplayTests
     {
-        /// <summary>
-        /// Presses a button in one frame and lets it go in the next.
-        /// </summary>
         [Fact]
         public void coinsAddGoldAndTheFirstOneShowsItsNote()
         {
