@@ -8,7 +8,7 @@ using System.IO;
 /// </summary>
 static class Textures
 {
-    // Floor.key (Code/Floor.cs setColors): '0'-'9' then 'a'-'s' are its indices 0..28
+    // Floor.key (Floor.cs setColors): '0'-'9' then 'a'-'s' are its indices 0..28
     static readonly byte[,] floor_key = {
         { 0, 0, 0 }, { 255, 0, 0 }, { 0, 255, 0 }, { 0, 0, 255 }, { 0, 255, 255 },
         { 255, 0, 255 }, { 255, 255, 0 }, { 255, 145, 59 }, { 0, 133, 255 }, { 189, 0, 166 },

@@ -45,7 +45,7 @@ namespace DralaTra.Tests
         private static List<Game> games = new List<Game>();
         public static readonly TimeSpan frame_time = TimeSpan.FromSeconds(1 / 30.0);
 
-        // Floor.key (Code/Floor.cs setColors) by index
+        // Floor.key (Floor.cs setColors) by index
         private static readonly Color[] key = {
             new Color(0, 0, 0), new Color(255, 0, 0), new Color(0, 255, 0), new Color(0, 0, 255), new Color(0, 255, 255),
             new Color(255, 0, 255), new Color(255, 255, 0), new Color(255, 145, 59), new Color(0, 133, 255), new Color(189, 0, 166),
