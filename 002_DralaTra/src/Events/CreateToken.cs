@@ -272,7 +272,7 @@ namespace DralaTra.Events
                 cal = new Pickup.callBackDel(callback);
                 HUD.addItem(9, cal, Camera.worldToScreenPosition(cur_pos), amulet.sprite);
 
-                dungeon.player.torch_time_left = 1800;
+                dungeon.player.torch_time_left = BoardPieces.Player.torch_length;
             }           
         }
 
