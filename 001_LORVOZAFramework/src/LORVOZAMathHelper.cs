@@ -57,21 +57,7 @@ namespace DorlaLin
         /// <returns>A float representing what would be returned in cos</returns>
         public static float floatCos(float angle, bool degrees)
         {
-            /// 1. Determine whether the angle is in degrees or radians.
-            if ( degrees == true ) {
-
-                angle %= 360;
-                if ( angle < 0 )
-                    angle += 360;
-
-                return directions[(int)Math.Round((angle * 10), 0)].X;
-            }
-
-            angle %= ( 2 * MathHelper.Pi );
-            if ( angle < 0 )
-                angle += ( 2 * MathHelper.Pi );
-
-            return directions[(int)Math.Round((MathHelper.ToDegrees(angle) * 10), 0)].X;
+            return directionByAngle(angle, degrees).X;
         }
         /// <summary>
         /// Performs the sin opperation to a degree and returns a float. 
@@ -81,21 +67,7 @@ namespace DorlaLin
         /// <returns>A float representing what would be returned in sin</returns>
         public static float floatSin(float angle, bool degrees)
         {
-            /// 1. Determine whether the angle is in degrees or radians.
-            if ( degrees == true ) {
-
-                angle %= 360;
-                if ( angle < 0 )
-                    angle += 360;
-
-                return directions[(int)Math.Round((angle * 10), 0)].Y;
-            }
-
-            angle %= ( 2 * MathHelper.Pi );
-            if ( angle < 0 )
-                angle += ( 2 * MathHelper.Pi );
-
-            return directions[(int)Math.Round((MathHelper.ToDegrees(angle) * 10), 0)].Y;
+            return directionByAngle(angle, degrees).Y;
         }
 
         /// <summary>
