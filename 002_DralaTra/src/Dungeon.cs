@@ -497,9 +497,14 @@ namespace DralaTra
         #endregion
 
         #region Grid Rules
+        private bool outsideFloor(Floor floor, Point cell)
+        {
+            return cell.X < 0 || cell.Y < 0 || cell.X >= floor.floor_width || cell.Y >= floor.floor_height;
+        }
+
         private bool blocked(Floor floor, Point cell)
         {
-            if (cell.X < 0 || cell.Y < 0 || cell.X >= floor.floor_width || cell.Y >= floor.floor_height)
+            if (outsideFloor(floor, cell))
                 return true;
             if (floor.walls[cell.X, cell.Y] || floor.switchActingAsWall(cell))
                 return true;
@@ -533,7 +538,7 @@ namespace DralaTra
         public bool moveGasBall(Point cell)
         {
             Floor floor = getCurrentFloor();
-            if (cell.X < 0 || cell.Y < 0 || cell.X >= floor.floor_width || cell.Y >= floor.floor_height)
+            if (outsideFloor(floor, cell))
                 return false;
             return !blocked(floor, cell) || floor.floor_look[cell.X, cell.Y] != null && floor.floor_look[cell.X, cell.Y].type != FLOOR_LOOK.WALL && floor.id_board_piece[cell.X, cell.Y] != Floor.NULL_ID;
         }
