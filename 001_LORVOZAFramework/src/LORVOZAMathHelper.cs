@@ -16,6 +16,11 @@ namespace DorlaLin
         private static Vector2[] directions;
 
         /// <summary>
+        /// The thread that fills the directions; a reader waits for it.
+        /// </summary>
+        private static Thread directions_thread;
+
+        /// <summary>
         /// Creates a direction from a angle. The degree or radian option is boolean.
         /// </summary>
         /// <param name="angle"></param>
@@ -23,6 +28,7 @@ namespace DorlaLin
         public static Vector2 directionByAngle(float angle, bool degrees)
         {
             try {
+            directions_thread.Join();
             if ( degrees == true ) {
 
                 /// 1. Make sure the angle is between 0 and 360 degrees.
@@ -110,8 +116,8 @@ namespace DorlaLin
         {
             ThreadStart ts = new ThreadStart(initalizeDirections);
 
-            Thread t = new Thread(ts);
-            t.Start();
+            directions_thread = new Thread(ts);
+            directions_thread.Start();
         }
         private static void initalizeDirections()
         {

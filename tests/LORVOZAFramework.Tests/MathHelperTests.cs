@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using DorlaLin;
@@ -28,6 +29,13 @@ namespace LORVOZAFramework.Tests
             Assert.Equal(0.5f, LORVOZAMathHelper.floatSin(MathHelper.Pi / 6, false), 4);
             Assert.Equal(0.5f, LORVOZAMathHelper.floatCos(-60, true), 4);
             Assert.Equal(-0.5f, LORVOZAMathHelper.floatSin(-MathHelper.Pi / 6, false), 4);
+            // read while the table is being built, a direction waits for the table
+            for (int i = 0; i < 100; i++)
+            {
+                LORVOZAMathHelper.initializeMathVariables();
+                for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 2; )
+                    Assert.Equal(1, LORVOZAMathHelper.directionByAngle(359.9f, true).X, 4);
+            }
         }
 
         [Fact]
