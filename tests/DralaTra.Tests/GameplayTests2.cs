@@ -116,6 +116,22 @@ namespace DralaTra.Tests
             game.waitFor(() => game.dungeon.player.isDying || ++frames > 150);
             game.step(() => Assert.True(game.dungeon.player.isAlive));
             game.run();
+
+            // the game's own gas chamber (floor 0, room 16, x 85..101, y 13..25) fills from its trigger (93,24);
+            // a death in it takes all its gas away
+            game = new DungeonGame();
+            game.step(() => game.loadDungeon(DungeonGame.playerLine(93, 28, 0), null));
+            game.walkTo("UP", 24);
+            game.walkTo("RIGHT", 99);
+            game.waitFor(() => game.dungeon.player.isDying);
+            game.waitFor(() => game.dungeon.player.isAlive);
+            game.step(() =>
+            {
+                for (int x = 85; x <= 101; x++)
+                    for (int y = 13; y <= 25; y++)
+                        Assert.False(game.dungeon.getCurrentFloor().floor_gas[x, y], "gas is left at (" + x + "," + y + ")");
+            });
+            game.run();
         }
 
         [Fact]

@@ -354,6 +354,9 @@ namespace DralaTra.Events
                 
 
               for(int j=0;j<gas_texture.Width;j++){
+                  room_ref.floor_ref.floor_gas[gas_spots[j,i].position.X,gas_spots[j,i].position.Y] = false;
+                  room_ref.floor_ref.floor_gas_draw_data[gas_spots[j,i].position.X, gas_spots[j,i].position.Y] = null;
+
                   gas_spots[j,i].position.X = j;
                   gas_spots[j,i].position.Y = i;
 
@@ -365,11 +368,6 @@ namespace DralaTra.Events
                   gas_spots[j,i].state = GAS_SPOT.NONE;
               
                   gas_spots[j,i].draw_data.sprite.color = Color.Transparent;
-
-
-
-                  room_ref.floor_ref.floor_gas[gas_spots[j,i].position.X,gas_spots[j,i].position.Y] = false;
-                  room_ref.floor_ref.floor_gas_draw_data[gas_spots[j,i].position.X, gas_spots[j,i].position.Y] = null;
               }
             }
 
