@@ -19,6 +19,7 @@ namespace LORVOZAFramework.Tests
         public ManualResetEventSlim gate;
         public int updates;
         public Exception load_error;
+        public Exception update_error;
 
         public RecordingScene(Game game, List<string> log, string name, bool is_loading_screen = false)
             : base(game, game.Content)
@@ -37,7 +38,12 @@ namespace LORVOZAFramework.Tests
             lock (log) log.Add(name + " loaded");
         }
 
-        public override void update(GameTime game_time) { updates++; }
+        public override void update(GameTime game_time)
+        {
+            updates++;
+            if (update_error != null)
+                throw update_error;
+        }
         public override void onExit() { log.Add(name + " exit"); base.onExit(); }
         public override void onDormant() { log.Add(name + " dormant"); }
         public override void onActivation() { log.Add(name + " active"); }
@@ -97,6 +103,15 @@ namespace LORVOZAFramework.Tests
             {
                 Assert.True(Scene.hasError);
                 Assert.Equal("no such asset", Scene.errorMessage);
+                // a scene that fails in its update is reported
+                System.IO.TextWriter console = Console.Out;
+                System.IO.StringWriter report = new System.IO.StringWriter();
+                Console.SetOut(report);
+                broken.update_error = new InvalidOperationException("broken update");
+                manager.update(new GameTime());
+                broken.update_error = null;
+                Console.SetOut(console);
+                Assert.Contains("broken update", report.ToString());
                 manager.exitScene();
             });
             game.waitFor(() => false);

@@ -317,7 +317,7 @@ namespace DorlaLin.SceneManager
             }
             catch (Exception e)
             {
-                ;
+                Console.Write(e.Message);
             }
 
             
