@@ -350,7 +350,7 @@ namespace DralaTra
             bool activated = true;
             foreach (BoardPiece bp in this.pieces_in_room)
             {
-                if (bp.board_piece_type == BoardPiece.type_torch)
+                if (bp.board_piece_type == BoardPiece.type_torch && ((Torch)bp).isLit)
                 {
                     activated = false;
                     break;
@@ -368,7 +368,7 @@ namespace DralaTra
             bool activated = true;
             foreach (BoardPiece bp in this.pieces_in_room)
             {
-                if (bp.board_piece_type == BoardPiece.type_torch)
+                if (bp.board_piece_type == BoardPiece.type_torch && !((Torch)bp).isLit)
                 {
                     activated = false;
                     break;

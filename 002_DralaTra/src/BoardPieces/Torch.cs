@@ -59,6 +59,14 @@ namespace DralaTra.BoardPieces
             }
         }
 
+        /// <summary>
+        /// Is the torch lit? Its own light and the player's together burn above half, as a lit room's do.
+        /// </summary>
+        public bool isLit
+        {
+            get { return this.energy_main + this.energy_player > 0.5f; }
+        }
+
         public override void onDeath(int death_type)
         {
         }
