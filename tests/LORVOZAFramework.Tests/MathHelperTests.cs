@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Threading;
 using Microsoft.Xna.Framework;
 using DorlaLin;
 using Xunit;
@@ -11,9 +10,6 @@ namespace LORVOZAFramework.Tests
         static MathHelperTests()
         {
             LORVOZAMathHelper.initializeMathVariables();
-            // The table is filled on a thread of its own, up to 360 degrees last.
-            while (LORVOZAMathHelper.directionByAngle(359.99f, true).X < 0.99f)
-                Thread.Sleep(10);
         }
 
         [Fact]
